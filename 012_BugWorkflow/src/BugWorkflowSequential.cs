@@ -8,6 +8,7 @@ namespace BugWorkflow
     using System.Workflow.ComponentModel.Design;
     using System.Workflow.Runtime;
 
+    [WorkflowSimulator.WorkflowSimulationUIAttribute(LocalServiceType = "BugWorkflow.BugWorkflowService, BugWorkflowLocalService", UserInterfaceType = "BugWorkflow.BugReviewPanel, BugWorkflowUI")]
     public sealed partial class BugWorkflowSequential : SequentialWorkflowActivity
     {
         /// <summary>

@@ -12,6 +12,7 @@ namespace CoffeeRulesSequentialWorkflow {
     /// Sequential workflow whose only child is a policy activity; the rules in the named rule set
     /// read and write the Selection property of this workflow.
     /// </summary>
+    [WorkflowSimulator.WorkflowSimulationUIAttribute(LocalServiceType="Default", UserInterfaceType="CoffeeRulesUI.CoffeeRulesPanel, CoffeeRulesUI")]
     public sealed class CoffeeRulesSequentialWorkflow : SequentialWorkflowActivity {
         
         /// <summary>

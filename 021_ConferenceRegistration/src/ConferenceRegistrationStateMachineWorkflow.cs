@@ -19,6 +19,7 @@ namespace ConferenceRegistration
     /// <summary>
     /// ConferenceRegistrationStateMachineWorkflow, a.k.a the 'ConferenceRegistrationStateMachineWorkflow'.
     /// </summary>
+    [WorkflowSimulator.WorkflowSimulationUIAttribute(UserInterfaceType = "ConferenceRegistration.ConferenceRegistrationPanel, ConferenceRegistrationUI", LocalServiceType = "Default")]
     public sealed class ConferenceRegistrationStateMachineWorkflow : StateMachineWorkflowActivity
     {
         #region Dependency properties

@@ -1,5 +1,7 @@
 namespace Crm
 {
+    using System.Workflow.Activities;
+
     partial class CrmSequentialWorkflow
     {
         #region Designer generated code

@@ -1,6 +1,8 @@
-namespace ImageArchivalUI
+namespace ImageArchival
 {
+	using System.Collections.Generic;
 	using System.Configuration;
+	using System.IO;
 	using System.Windows;
 	using System.Windows.Controls;
 	using System.Workflow.Activities;
@@ -10,9 +12,9 @@ namespace ImageArchivalUI
 	using WorkflowSimulator;
 
 	/// <summary>
-	/// Interaction logic for UserControl1.xaml
+	/// Interaction logic for ImageArchivalPanel.xaml
 	/// </summary>
-	public partial class UserControl1 : UserControl, IWorkflowUI
+	public partial class ImageArchivalPanel : UserControl, IWorkflowUI
 	{
 		/// <summary>
 		/// Gets or sets WorkflowDiagram.
@@ -32,7 +34,7 @@ namespace ImageArchivalUI
 			}
 		}
 
-		public UserControl1()
+		public ImageArchivalPanel()
 		{
 			this.InitializeComponent();
 		}
@@ -45,7 +47,22 @@ namespace ImageArchivalUI
 				{
 					this.WorkflowDiagram.WorkflowRuntime.AddService(new SqlWorkflowPersistenceService(this.SqlPersistenceConnString));
 				};
-			this.WorkflowDiagram.RunWorkflow();
+			// The file's name, date and size are read from the source file itself.
+			var sourceFile = new FileInfo(this.txtSourcePath.Text);
+			var parameters = new Dictionary<string, object>
+			{
+				{ "SourcePath", sourceFile.FullName },
+				{ "ArchivePath", this.txtArchivePath.Text },
+				{ "FileName", sourceFile.Name },
+				{ "FileDate", sourceFile.LastWriteTime },
+				{ "FileSize", sourceFile.Length },
+				{ "Caption", this.txtCaption.Text },
+				{ "Description", this.txtDescription.Text },
+				{ "Username", this.txtUsername.Text },
+				{ "SimulateSqlError", this.chkSimulateSqlError.IsChecked == true },
+				{ "SimulateCompensatableError", this.chkSimulateCompensatableError.IsChecked == true }
+			};
+			this.WorkflowDiagram.RunWorkflow(parameters);
 		}
 	}
 }

@@ -1,0 +1,54 @@
+namespace BugWorkflow
+{
+    using System;
+    using System.ComponentModel;
+    using System.ComponentModel.Design;
+    using System.Workflow.Activities;
+    using System.Workflow.ComponentModel;
+    using System.Workflow.ComponentModel.Compiler;
+    using System.Workflow.ComponentModel.Design;
+
+    /// <summary>
+    /// Waits for IBugWorkflow's Submit event and takes the report it carries into BugReport.
+    /// </summary>
+    [ToolboxItem(typeof(ActivityToolboxItem))]
+    [Designer(typeof(BugActivityDesigner), typeof(IDesigner))]
+    public class Submit : HandleExternalEventActivity
+    {
+        public Submit() : base()
+        {
+            base.InterfaceType = typeof(IBugWorkflow);
+            base.EventName = "Submit";
+        }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [Browsable(false)]
+        public override Type InterfaceType
+        {
+            get { return base.InterfaceType; }
+            set { throw new InvalidOperationException("Cannot set InterfaceType on a derived HandleExternalEventActivity."); }
+        }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [Browsable(false)]
+        public override string EventName
+        {
+            get { return base.EventName; }
+            set { throw new InvalidOperationException("Cannot set EventName on a derived HandleExternalEventActivity."); }
+        }
+
+        public static DependencyProperty BugReportProperty = DependencyProperty.Register("BugReport", typeof(BugReport), typeof(Submit));
+
+        [ValidationOption(ValidationOption.Required)]
+        public BugReport BugReport
+        {
+            get { return (BugReport)base.GetValue(Submit.BugReportProperty); }
+            set { base.SetValue(Submit.BugReportProperty, value); }
+        }
+
+        protected override void OnInvoked(EventArgs e)
+        {
+            this.BugReport = ((BugReportEventArgs)e).BugReport;
+        }
+    }
+}
