@@ -61,7 +61,8 @@ namespace WorkflowSimulator.Tests
                 Assert.True(entered[0] < entered[1] && entered[1] < entered[2]);
                 int records = statuses.Values.Sum(s => s.ActivityTrackingRecords.Count);
                 Assert.True(watch.ElapsedMilliseconds >= records * 20);
-                Assert.Equal(names.OrderBy(n => n), selected.Distinct().OrderBy(n => n));
+                // The root is selected on display, so its start is not a change of selection.
+                Assert.Equal(names.Skip(1).OrderBy(n => n), selected.Distinct().OrderBy(n => n));
 
                 // The completed badges are painted, and the AEC counter adds its text.
                 Bitmap done = sim.Ui(d => Paint(d));

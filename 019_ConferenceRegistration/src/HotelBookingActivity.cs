@@ -10,7 +10,11 @@ namespace ConferenceRegistration
     {
         Success,
         Retry,
-        Failed
+        Failed,
+        /// <summary>
+        /// The sequential workflow's start value, before any booking attempt.
+        /// </summary>
+        Succeeded
     }
 
     /// <summary>

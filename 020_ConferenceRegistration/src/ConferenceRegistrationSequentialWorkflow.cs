@@ -24,7 +24,7 @@ namespace ConferenceRegistration {
             // Starts at Succeeded so the retry rule sees a defined booking result before the first
             // hotel attempt; whether the loop body runs at all depends on how ShouldRetryBooking
             // treats this starting value.
-            this.HotelBookingResult = BookingResult.Success;
+            this.HotelBookingResult = BookingResult.Succeeded;
         }
         
         /// <summary>

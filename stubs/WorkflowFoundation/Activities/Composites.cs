@@ -215,15 +215,18 @@ namespace System.Workflow.Activities
 
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
-            if (EnabledActivities.Count == 0) return ActivityExecutionStatus.Closed;
-            foreach (Activity branch in EnabledActivities) executionContext.ExecuteActivity(branch);
+            if (!Branches.Any()) return ActivityExecutionStatus.Closed;
+            foreach (Activity branch in Branches) executionContext.ExecuteActivity(branch);
             return ActivityExecutionStatus.Executing;
         }
 
         internal override void OnChildClosed(ActivityExecutionContext context, Activity child)
         {
-            if (EnabledActivities.All(a => a.ExecutionStatus == ActivityExecutionStatus.Closed)) context.CloseActivity();
+            if (Branches.All(a => a.ExecutionStatus == ActivityExecutionStatus.Closed)) context.CloseActivity();
         }
+
+        /// <summary>The enabled children, handlers left out (a cancellation handler runs only when the parallel is cancelled).</summary>
+        private IEnumerable<Activity> Branches { get { return EnabledActivities.Where(a => !IsHandler(a)); } }
     }
 
     public sealed class IfElseBranchActivity : SequenceActivity
@@ -340,9 +343,10 @@ namespace System.Workflow.Activities
 
         public ActivityCondition UntilCondition { get; set; }
 
+        /// <summary>Every item of InitialChildData has had its copy run to completion.</summary>
         public bool AllChildrenComplete
         {
-            get { return running.All(a => a.ExecutionStatus == ActivityExecutionStatus.Closed); }
+            get { return next >= Count && running.All(a => a.ExecutionStatus == ActivityExecutionStatus.Closed); }
         }
 
         internal IList<Activity> DynamicActivities { get { return running; } }

@@ -48,8 +48,11 @@ namespace System.Workflow.ComponentModel.Design
             base.Initialize();
             IDesignerLoaderHost host = LoaderHost;
             if (host == null) return;
-            if (host.GetService(typeof(ISelectionService)) == null)
-                host.AddService(typeof(ISelectionService), new SelectionService(host));
+            // Mono's design surface has a selection service that mishandles Click (Primary)
+            // selections, so the stand-in always puts its own in place.
+            if (host.GetService(typeof(ISelectionService)) != null)
+                host.RemoveService(typeof(ISelectionService));
+            host.AddService(typeof(ISelectionService), new SelectionService(host));
             if (host.GetService(typeof(IDesignerGlyphProviderService)) == null)
                 host.AddService(typeof(IDesignerGlyphProviderService), new DesignerGlyphProviderService());
         }
@@ -73,19 +76,29 @@ namespace System.Workflow.ComponentModel.Design
         }
     }
 
-    /// <summary>A plain selection: a list of components, the first one primary.</summary>
+    /// <summary>
+    /// A plain selection: a list of components, the first one primary. An empty request selects
+    /// the root; Click (Primary) makes an already selected component primary and otherwise
+    /// selects it alone; Add, Remove and Toggle change the selection; any other type replaces it.
+    /// </summary>
     internal sealed class SelectionService : ISelectionService
     {
+        private readonly IServiceProvider serviceProvider;
         private List<object> selection = new List<object>();
 
         public SelectionService(IServiceProvider serviceProvider)
         {
+            this.serviceProvider = serviceProvider;
             var changeService = serviceProvider.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
             if (changeService != null)
                 changeService.ComponentRemoved += delegate(object sender, ComponentEventArgs e)
                 {
                     if (selection.Contains(e.Component))
-                        SetSelectedComponents(new object[] { e.Component }, SelectionTypes.Remove);
+                    {
+                        var rest = new List<object>(selection);
+                        rest.Remove(e.Component);
+                        Change(rest);
+                    }
                 };
         }
 
@@ -111,25 +124,48 @@ namespace System.Workflow.ComponentModel.Design
             SetSelectedComponents(components, SelectionTypes.Replace);
         }
 
-        /// <summary>Add, Remove and Toggle change the selection; any other type replaces it.</summary>
         public void SetSelectedComponents(ICollection components, SelectionTypes selectionType)
         {
-            var next = new List<object>();
-            bool add = (selectionType & SelectionTypes.Add) != 0;
-            bool remove = (selectionType & SelectionTypes.Remove) != 0;
-            bool toggle = (selectionType & SelectionTypes.Toggle) != 0;
-            if (add || remove || toggle) next.AddRange(selection);
+            var requested = new List<object>();
             if (components != null)
-            {
                 foreach (object component in components)
-                {
-                    if (component == null) continue;
-                    bool selected = next.Contains(component);
-                    if (remove || (toggle && selected)) next.Remove(component);
-                    else if (!selected) next.Add(component);
-                }
+                    if (component != null && !requested.Contains(component)) requested.Add(component);
+            if (requested.Count == 0)
+            {
+                var host = serviceProvider.GetService(typeof(IDesignerHost)) as IDesignerHost;
+                if (host != null && host.RootComponent != null) requested.Add(host.RootComponent);
+                selectionType = SelectionTypes.Replace;
             }
 
+            var next = new List<object>(selection);
+            if ((selectionType & SelectionTypes.Add) != 0)
+            {
+                foreach (object component in requested)
+                    if (!next.Contains(component)) next.Add(component);
+            }
+            else if ((selectionType & SelectionTypes.Remove) != 0)
+            {
+                foreach (object component in requested) next.Remove(component);
+            }
+            else if ((selectionType & SelectionTypes.Toggle) != 0)
+            {
+                foreach (object component in requested)
+                    if (!next.Remove(component)) next.Add(component);
+            }
+            else if ((selectionType & SelectionTypes.Primary) != 0 && requested.Count > 0 && next.Contains(requested[0]))
+            {
+                next.Remove(requested[0]);
+                next.Insert(0, requested[0]);
+            }
+            else
+            {
+                next = requested;
+            }
+            Change(next);
+        }
+
+        private void Change(List<object> next)
+        {
             bool same = next.Count == selection.Count;
             for (int i = 0; same && i < next.Count; i++)
                 same = next[i] == selection[i];

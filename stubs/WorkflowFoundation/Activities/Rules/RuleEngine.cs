@@ -473,17 +473,25 @@ namespace System.Workflow.Activities.Rules
             Type type = staticType != null ? staticType.Type : target.GetType();
             object instance = staticType != null ? null : target;
             BindingFlags flags = staticType != null ? StaticMembers : InstanceMembers;
-            for (Type t = type; t != null; t = t.BaseType)
+            // First a method taking the arguments as they are, then one they convert to (numbers, enums).
+            foreach (bool exact in new[] { true, false })
             {
-                foreach (MethodInfo method in t.GetMethods(flags))
+                for (Type t = type; t != null; t = t.BaseType)
                 {
-                    ParameterInfo[] parameters = method.GetParameters();
-                    if (method.Name != name || parameters.Length != args.Length || method.IsGenericMethodDefinition) continue;
-                    var converted = new object[args.Length];
-                    bool fits = true;
-                    for (int i = 0; i < args.Length && fits; i++)
-                        fits = TryConvert(args[i], parameters[i].ParameterType, out converted[i]);
-                    if (fits) return method.Invoke(instance, converted);
+                    foreach (MethodInfo method in t.GetMethods(flags))
+                    {
+                        ParameterInfo[] parameters = method.GetParameters();
+                        if (method.Name != name || parameters.Length != args.Length || method.IsGenericMethodDefinition) continue;
+                        var converted = new object[args.Length];
+                        bool fits = true;
+                        for (int i = 0; i < args.Length && fits; i++)
+                        {
+                            Type p = parameters[i].ParameterType;
+                            if (exact) { converted[i] = args[i]; fits = args[i] == null ? !p.IsValueType : p.IsInstanceOfType(args[i]); }
+                            else fits = TryConvert(args[i], p, out converted[i]);
+                        }
+                        if (fits) return method.Invoke(instance, converted);
+                    }
                 }
             }
             throw new MissingMethodException("No method '" + name + "' of " + type.FullName + " takes " + args.Length + " such argument(s).");
