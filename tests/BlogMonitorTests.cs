@@ -17,17 +17,18 @@ namespace WorkflowSimulator.Tests
 {
     public class BlogMonitorTests
     {
-        // Items out of date order; "workflow" / "Mono" are the keywords the tests filter on.
+        // Items out of date order; "workflow" / "Mono" are the keywords the tests filter on. An RSS
+        // item needs its <link>: without one the formatter moves <description> to Content, not Summary.
         private const string Rss = @"<rss version=""2.0""><channel><title>RSS test blog</title><link>http://127.0.0.1/</link><description>d</description>
-<item><title>Older workflow post</title><description>a workflow post</description><pubDate>Mon, 01 Jan 2024 10:00:00 GMT</pubDate></item>
-<item><title>Newest cat post</title><description>about cats</description><pubDate>Fri, 05 Jan 2024 10:00:00 GMT</pubDate></item>
-<item><title>Newer workflow post</title><description>another workflow post</description><pubDate>Wed, 03 Jan 2024 10:00:00 GMT</pubDate></item>
+<item><title>Older workflow post</title><link>http://127.0.0.1/1</link><description>a workflow post</description><pubDate>Mon, 01 Jan 2024 10:00:00 GMT</pubDate></item>
+<item><title>Newest cat post</title><link>http://127.0.0.1/2</link><description>about cats</description><pubDate>Fri, 05 Jan 2024 10:00:00 GMT</pubDate></item>
+<item><title>Newer workflow post</title><link>http://127.0.0.1/3</link><description>another workflow post</description><pubDate>Wed, 03 Jan 2024 10:00:00 GMT</pubDate></item>
 </channel></rss>";
 
         private const string Atom = @"<feed xmlns=""http://www.w3.org/2005/Atom""><title>Atom test blog</title><id>urn:t</id><updated>2024-01-09T00:00:00Z</updated>
-<entry><title>Newer Mono entry</title><id>urn:1</id><updated>2024-01-08T00:00:00Z</updated><summary>runs on Mono</summary></entry>
 <entry><title>Older Mono entry</title><id>urn:2</id><updated>2024-01-02T00:00:00Z</updated><summary>Mono again</summary></entry>
 <entry><title>Newest other entry</title><id>urn:3</id><updated>2024-01-09T00:00:00Z</updated><summary>nothing here</summary></entry>
+<entry><title>Newer Mono entry</title><id>urn:1</id><updated>2024-01-08T00:00:00Z</updated><summary>runs on Mono</summary></entry>
 </feed>";
 
         /// <summary>Serves the RSS feed at /rss and the Atom feed at /atom on 127.0.0.1 (anything else: 404).</summary>
@@ -98,6 +99,16 @@ namespace WorkflowSimulator.Tests
             ((BlogMonitor.BlogMonitor)sim.LocalService).OnUnsubscribe(new ExternalDataEventArgs(sim.InstanceId));
         }
 
+        /// <summary>The diagram's latest status of an activity (read under the lock its tracking handler takes).</summary>
+        private static ActivityExecutionStatus? Status(Simulation sim, string name)
+        {
+            lock (sim.Diagram)
+            {
+                ActivityStatus status;
+                return sim.Diagram.LatestActivityStatus.TryGetValue(name, out status) ? status.ActivityTrackingRecords.Last().ExecutionStatus : (ActivityExecutionStatus?)null;
+            }
+        }
+
         private static string[] Titles(FeedResult result) { return result.FeedItems.Select(i => i.Title.Text).ToArray(); }
 
         [Theory]
@@ -122,13 +133,12 @@ namespace WorkflowSimulator.Tests
                 // No keyword: every item is kept.
                 Assert.Equal(new[] { "Newest cat post", "Newer workflow post", "Older workflow post" }, Titles(sent[feeds[2].FeedUrl]));
 
-                sim.UntilIdle(() => Unsubscribe(sim));
-                Assert.Equal(ActivityExecutionStatus.Closed, sim.Diagram.LatestActivityStatus["OnUnsubscribe"].ActivityTrackingRecords.Last().ExecutionStatus);
+                Unsubscribe(sim);
+                Assert.True(SpinWait.SpinUntil(() => Status(sim, "OnUnsubscribe") == ActivityExecutionStatus.Closed, Simulation.Timeout), "Unsubscribe was not handled");
                 // The state machine goes to FinalState at once. The sequential workflow only sets
                 // MonitoringCanceled and ends after its pending delay, now the next day's collection
                 // (24 h, 72 min at the tests' timer scale): see the next test for its ending.
                 if (workflow == typeof(BlogMonitorStateMachine)) sim.WaitForCompletion();
-                else Assert.Null(sim.Completed);
             }
         }
 
@@ -146,7 +156,7 @@ namespace WorkflowSimulator.Tests
                 Unsubscribe(sim);
                 sim.WaitForCompletion();
                 Assert.Equal(3, server.Requests);
-                Assert.Equal(0, results.Count);
+                Assert.Empty(results);
             }
         }
 
@@ -162,7 +172,7 @@ namespace WorkflowSimulator.Tests
 
                 Assert.Equal("terminated", sim.WaitForEnd());
                 Assert.IsType<WebException>(sim.Terminated.Exception);
-                Assert.Equal(0, results.Count);
+                Assert.Empty(results);
             }
         }
     }

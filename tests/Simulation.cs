@@ -7,6 +7,9 @@ using System.Workflow.Runtime;
 using WorkflowSimulator;
 using Xunit;
 
+// One WinForms message loop and one runtime at a time: the tests share the machine's two cores.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WorkflowSimulator.Tests
 {
     /// <summary>

@@ -59,7 +59,7 @@ namespace Crm
             // 
             this.TrackDeal.Name = "TrackDeal";
             activitybind3.Name = "CrmSequentialWorkflow";
-            activitybind3.Path = "SalesLead.CustomerName";
+            activitybind3.Path = "SalesLead.SalesPerson";
             this.TrackDeal.UserDataKey = "Closed-Deal";
             this.TrackDeal.SetBinding(Crm.TrackData.UserDataValueProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind3)));
             // 

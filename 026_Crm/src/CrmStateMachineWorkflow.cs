@@ -64,7 +64,7 @@ namespace Crm
         /// </summary>
         private void AreUpdatesAllowed(object sender, ConditionalEventArgs e)
         {
-            e.Result = true;
+            e.Result = AllowUpdates;
         }
     }
 }

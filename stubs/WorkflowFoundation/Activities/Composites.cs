@@ -395,7 +395,7 @@ namespace System.Workflow.Activities
             {
                 foreach (Activity other in running.Where(a => a.ExecutionStatus == ActivityExecutionStatus.Executing).ToList())
                     context.CancelActivity(other);
-                if (AllChildrenComplete && Finish() == ActivityExecutionStatus.Closed) context.CloseActivity();
+                if (running.All(a => a.ExecutionStatus == ActivityExecutionStatus.Closed) && Finish() == ActivityExecutionStatus.Closed) context.CloseActivity();
             }
             else if (ExecutionType == ExecutionType.Sequence)
                 Start(context);

@@ -134,13 +134,13 @@ namespace System.Workflow.ComponentModel
             {
                 if (commit) transaction.Commit();
                 else transaction.Rollback();
+                transaction.Dispose();
             }
             catch (Exception e) when (e is ObjectDisposedException || e.InnerException is ObjectDisposedException)
             {
                 // Mono's SqlClient throws here after the server has already committed or rolled
-                // back (mono/mono#16440); the outcome stands.
+                // back (mono/mono#16440), and Dispose then rolls back again and throws; the outcome stands.
             }
-            transaction.Dispose();
         }
 
         internal override Activity Clone()

@@ -359,7 +359,7 @@ namespace System.Workflow.ComponentModel
         {
             var outputs = new Dictionary<string, object>();
             foreach (PropertyInfo property in Root.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
-                if (property.CanRead && property.GetIndexParameters().Length == 0 && property.DeclaringType.Assembly != typeof(Activity).Assembly)
+                if (property.CanRead && property.GetIndexParameters().Length == 0 && typeof(Activity).IsAssignableFrom(property.DeclaringType) && property.DeclaringType.Assembly != typeof(Activity).Assembly)
                     outputs[property.Name] = property.GetValue(Root, null);
             Finish();
             Runtime.Raise(Runtime.WorkflowCompletedHandler, new WorkflowCompletedEventArgs(Instance, Root, outputs));

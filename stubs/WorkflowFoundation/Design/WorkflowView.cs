@@ -113,6 +113,16 @@ namespace System.Workflow.ComponentModel.Design
             return serviceProvider != null ? serviceProvider.GetService(serviceType) : null;
         }
 
+        /// <summary>
+        /// Callable from any thread (the simulator's tracking callback calls it on the workflow's
+        /// thread): Mono's invalid-area bookkeeping is not thread-safe, so the request is posted to the UI thread.
+        /// </summary>
+        public new void Invalidate()
+        {
+            if (IsHandleCreated && InvokeRequired) BeginInvoke(new MethodInvoker(base.Invalidate));
+            else base.Invalidate();
+        }
+
         /// <summary>Lays every designer out again before the next paint.</summary>
         internal void InvalidateLayout()
         {

@@ -6,15 +6,15 @@ namespace Crm
     using System.Workflow.ComponentModel.Design;
 
     /// <summary>
-    /// Waits for ICrmService's Deal event for this instance.
+    /// Waits for one of ICrmService's events for this instance; the event is fixed by the class.
     /// </summary>
     [ToolboxItem(typeof(ActivityToolboxItem))]
-    public class Deal : HandleExternalEventActivity
+    public abstract class CrmEventActivity : HandleExternalEventActivity
     {
-        public Deal() : base()
+        protected CrmEventActivity(string eventName) : base()
         {
             base.InterfaceType = typeof(ICrmService);
-            base.EventName = "Deal";
+            base.EventName = eventName;
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -32,5 +32,20 @@ namespace Crm
             get { return base.EventName; }
             set { throw new InvalidOperationException("Cannot set EventName on a derived HandleExternalEventActivity."); }
         }
+    }
+
+    public class Deal : CrmEventActivity
+    {
+        public Deal() : base("Deal") { }
+    }
+
+    public class NoDeal : CrmEventActivity
+    {
+        public NoDeal() : base("NoDeal") { }
+    }
+
+    public class NoResponse : CrmEventActivity
+    {
+        public NoResponse() : base("NoResponse") { }
     }
 }
