@@ -9,16 +9,17 @@ namespace BugWorkflow
     using System.Workflow.ComponentModel.Design;
 
     /// <summary>
-    /// Waits for IBugWorkflow's Close event and takes the report it carries into BugReport.
+    /// Waits for one of IBugWorkflow's events, fixed by the class, and takes the report it carries
+    /// into BugReport.
     /// </summary>
     [ToolboxItem(typeof(ActivityToolboxItem))]
     [Designer(typeof(BugActivityDesigner), typeof(IDesigner))]
-    public class Close : HandleExternalEventActivity
+    public abstract class BugEventActivity : HandleExternalEventActivity
     {
-        public Close() : base()
+        protected BugEventActivity(string eventName) : base()
         {
             base.InterfaceType = typeof(IBugWorkflow);
-            base.EventName = "Close";
+            base.EventName = eventName;
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -37,18 +38,28 @@ namespace BugWorkflow
             set { throw new InvalidOperationException("Cannot set EventName on a derived HandleExternalEventActivity."); }
         }
 
-        public static DependencyProperty BugReportProperty = DependencyProperty.Register("BugReport", typeof(BugReport), typeof(Close));
+        public static DependencyProperty BugReportProperty = DependencyProperty.Register("BugReport", typeof(BugReport), typeof(BugEventActivity));
 
         [ValidationOption(ValidationOption.Required)]
         public BugReport BugReport
         {
-            get { return (BugReport)base.GetValue(Close.BugReportProperty); }
-            set { base.SetValue(Close.BugReportProperty, value); }
+            get { return (BugReport)base.GetValue(BugEventActivity.BugReportProperty); }
+            set { base.SetValue(BugEventActivity.BugReportProperty, value); }
         }
 
         protected override void OnInvoked(EventArgs e)
         {
             this.BugReport = ((BugReportEventArgs)e).BugReport;
         }
+    }
+
+    public class Submit : BugEventActivity
+    {
+        public Submit() : base("Submit") { }
+    }
+
+    public class Close : BugEventActivity
+    {
+        public Close() : base("Close") { }
     }
 }
