@@ -21,7 +21,6 @@ namespace System.Workflow.Activities
     public class SequentialWorkflowActivity : SequenceActivity
     {
         public SequentialWorkflowActivity() { }
-        public SequentialWorkflowActivity(string name) : base(name) { }
 
         public ActivityCondition DynamicUpdateCondition
         {
@@ -33,7 +32,6 @@ namespace System.Workflow.Activities
     public class CompensatableSequenceActivity : SequenceActivity, ICompensatableActivity
     {
         public CompensatableSequenceActivity() { }
-        public CompensatableSequenceActivity(string name) : base(name) { }
     }
 
     public sealed class EventDrivenActivity : SequenceActivity
@@ -59,7 +57,7 @@ namespace System.Workflow.Activities
 
         public void Subscribe(ActivityExecutionContext context, EventDrivenActivity branch)
         {
-            var eventActivity = branch.EnabledActivities.FirstOrDefault() as IEventActivity;
+            var eventActivity = branch.Activities.FirstOrDefault() as IEventActivity;
             if (eventActivity == null || active.ContainsKey(branch)) return;
             if (branch.ExecutionStatus == ActivityExecutionStatus.Closed) branch.ResetStatus();
             var listener = new Listener(this, branch);
@@ -72,7 +70,7 @@ namespace System.Workflow.Activities
             Listener listener;
             if (!active.TryGetValue(branch, out listener)) return;
             active.Remove(branch);
-            ((IEventActivity)branch.EnabledActivities.First()).Unsubscribe(context, listener);
+            ((IEventActivity)branch.Activities.First()).Unsubscribe(context, listener);
         }
 
         public void UnsubscribeAll(ActivityExecutionContext context)
@@ -107,13 +105,12 @@ namespace System.Workflow.Activities
         private bool chosen;
 
         public ListenActivity() { }
-        public ListenActivity(string name) : base(name) { }
 
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
             chosen = false;
             subscriptions = new BranchSubscriptions(Fired);
-            foreach (EventDrivenActivity branch in EnabledActivities.OfType<EventDrivenActivity>())
+            foreach (EventDrivenActivity branch in Activities.OfType<EventDrivenActivity>())
                 subscriptions.Subscribe(executionContext, branch);
             return ActivityExecutionStatus.Executing;
         }
@@ -151,12 +148,11 @@ namespace System.Workflow.Activities
         private BranchSubscriptions subscriptions;
 
         public EventHandlersActivity() { }
-        public EventHandlersActivity(string name) : base(name) { }
 
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
             subscriptions = new BranchSubscriptions(Fired);
-            foreach (EventDrivenActivity branch in EnabledActivities.OfType<EventDrivenActivity>())
+            foreach (EventDrivenActivity branch in Activities.OfType<EventDrivenActivity>())
                 subscriptions.Subscribe(executionContext, branch);
             return ActivityExecutionStatus.Executing;
         }
@@ -184,11 +180,10 @@ namespace System.Workflow.Activities
     public sealed class EventHandlingScopeActivity : CompositeActivity
     {
         public EventHandlingScopeActivity() { }
-        public EventHandlingScopeActivity(string name) : base(name) { }
 
-        private EventHandlersActivity Handlers { get { return EnabledActivities.OfType<EventHandlersActivity>().FirstOrDefault(); } }
+        private EventHandlersActivity Handlers { get { return Activities.OfType<EventHandlersActivity>().FirstOrDefault(); } }
 
-        private Activity Body { get { return EnabledActivities.FirstOrDefault(a => !IsHandler(a)); } }
+        private Activity Body { get { return Activities.FirstOrDefault(a => !IsHandler(a)); } }
 
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
@@ -211,7 +206,6 @@ namespace System.Workflow.Activities
     public sealed class ParallelActivity : CompositeActivity
     {
         public ParallelActivity() { }
-        public ParallelActivity(string name) : base(name) { }
 
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
@@ -226,13 +220,12 @@ namespace System.Workflow.Activities
         }
 
         /// <summary>The enabled children, handlers left out (a cancellation handler runs only when the parallel is cancelled).</summary>
-        private IEnumerable<Activity> Branches { get { return EnabledActivities.Where(a => !IsHandler(a)); } }
+        private IEnumerable<Activity> Branches { get { return Activities.Where(a => !IsHandler(a)); } }
     }
 
     public sealed class IfElseBranchActivity : SequenceActivity
     {
         public IfElseBranchActivity() { }
-        public IfElseBranchActivity(string name) : base(name) { }
 
         public ActivityCondition Condition { get; set; }
     }
@@ -241,11 +234,10 @@ namespace System.Workflow.Activities
     public sealed class IfElseActivity : CompositeActivity
     {
         public IfElseActivity() { }
-        public IfElseActivity(string name) : base(name) { }
 
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
-            IfElseBranchActivity branch = EnabledActivities.OfType<IfElseBranchActivity>()
+            IfElseBranchActivity branch = Activities.OfType<IfElseBranchActivity>()
                 .FirstOrDefault(b => b.Condition == null || b.Condition.Evaluate(b, executionContext));
             if (branch == null) return ActivityExecutionStatus.Closed;
             executionContext.ExecuteActivity(branch);
@@ -259,13 +251,12 @@ namespace System.Workflow.Activities
     public sealed class WhileActivity : CompositeActivity
     {
         public WhileActivity() { }
-        public WhileActivity(string name) : base(name) { }
 
         public ActivityCondition Condition { get; set; }
 
         private bool RunBody(ActivityExecutionContext context)
         {
-            Activity body = EnabledActivities.FirstOrDefault(a => !IsHandler(a));
+            Activity body = Activities.FirstOrDefault(a => !IsHandler(a));
             if (body == null || Condition == null || !Condition.Evaluate(this, context)) return false;
             context.ExecuteActivity(body);
             return true;
@@ -284,9 +275,6 @@ namespace System.Workflow.Activities
 
     public sealed class ConditionalEventArgs : EventArgs
     {
-        public ConditionalEventArgs() { }
-        public ConditionalEventArgs(bool result) { Result = result; }
-
         public bool Result { get; set; }
     }
 
@@ -322,12 +310,11 @@ namespace System.Workflow.Activities
     {
         public static readonly DependencyProperty InitialChildDataProperty = DependencyProperty.Register("InitialChildData", typeof(IList), typeof(ReplicatorActivity));
 
-        private List<Activity> running = new List<Activity>();
-        private Dictionary<Activity, object> data = new Dictionary<Activity, object>();
+        private readonly List<Activity> running = new List<Activity>();
+        private readonly Dictionary<Activity, object> data = new Dictionary<Activity, object>();
         private int next;
 
         public ReplicatorActivity() { }
-        public ReplicatorActivity(string name) : base(name) { }
 
         public event EventHandler<ReplicatorChildEventArgs> ChildInitialized;
         public event EventHandler<ReplicatorChildEventArgs> ChildCompleted;
@@ -351,7 +338,7 @@ namespace System.Workflow.Activities
 
         internal IList<Activity> DynamicActivities { get { return running; } }
 
-        private Activity Template { get { return EnabledActivities.FirstOrDefault(a => !IsHandler(a)); } }
+        private Activity Template { get { return Activities.FirstOrDefault(a => !IsHandler(a)); } }
 
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
@@ -405,20 +392,6 @@ namespace System.Workflow.Activities
         {
             if (Completed != null) Completed(this, EventArgs.Empty);
             return ActivityExecutionStatus.Closed;
-        }
-
-        internal override Activity Clone()
-        {
-            var copy = (ReplicatorActivity)base.Clone();
-            copy.running = new List<Activity>();
-            copy.data = new Dictionary<Activity, object>();
-            return copy;
-        }
-
-        internal override void ResetStatus()
-        {
-            base.ResetStatus();
-            running.Clear();
         }
     }
 }

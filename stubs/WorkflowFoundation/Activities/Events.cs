@@ -85,25 +85,14 @@ namespace System.Workflow.Activities
             Release(executionContext);
             return ActivityExecutionStatus.Closed;
         }
-
-        internal override Activity Clone()
-        {
-            var copy = (DelayActivity)base.Clone();
-            copy.queueName = null;
-            copy.timer = null;
-            return copy;
-        }
     }
 
     [Serializable]
     public class ExternalDataEventArgs : EventArgs
     {
-        public ExternalDataEventArgs() { }
         public ExternalDataEventArgs(Guid instanceId) { InstanceId = instanceId; }
 
         public Guid InstanceId { get; set; }
-        public bool WaitForIdle { get; set; }
-        public string Identity { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Interface)]
@@ -132,11 +121,6 @@ namespace System.Workflow.Activities
                     var forwarder = new Forwarder(this, EventQueueName(contract, e.Name));
                     e.AddEventHandler(service, Delegate.CreateDelegate(e.EventHandlerType, forwarder, typeof(Forwarder).GetMethod("Raise")));
                 }
-        }
-
-        public virtual void RemoveService(object service)
-        {
-            lock (services) services.Remove(service);
         }
 
         public virtual object GetService(Type serviceType)
@@ -169,7 +153,6 @@ namespace System.Workflow.Activities
         private string eventName;
 
         public HandleExternalEventActivity() { }
-        public HandleExternalEventActivity(string name) : base(name) { }
 
         public virtual Type InterfaceType
         {
@@ -248,7 +231,6 @@ namespace System.Workflow.Activities
     public class CallExternalMethodActivity : Activity
     {
         public CallExternalMethodActivity() { ParameterBindings = new WorkflowParameterBindingCollection(this); }
-        public CallExternalMethodActivity(string name) : base(name) { ParameterBindings = new WorkflowParameterBindingCollection(this); }
 
         public virtual Type InterfaceType { get; set; }
         public virtual string MethodName { get; set; }
@@ -256,38 +238,16 @@ namespace System.Workflow.Activities
 
         public event EventHandler MethodInvoking;
 
-        protected virtual void OnMethodInvoking(EventArgs e) { }
-
-        protected virtual void OnMethodInvoked(EventArgs e) { }
-
         protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
         {
             if (MethodInvoking != null) MethodInvoking(this, EventArgs.Empty);
-            OnMethodInvoking(EventArgs.Empty);
             object service = executionContext.GetService(InterfaceType);
             if (service == null) throw new InvalidOperationException("No local service implements " + InterfaceType.FullName + ".");
             MethodInfo method = InterfaceType.GetMethod(MethodName);
             ParameterInfo[] parameters = method.GetParameters();
             object[] arguments = parameters.Select(p => ParameterBindings.Contains(p.Name) ? ParameterBindings[p.Name].Value : null).ToArray();
-            object result = method.Invoke(service, arguments);
-            for (int i = 0; i < parameters.Length; i++)
-                if (parameters[i].ParameterType.IsByRef && ParameterBindings.Contains(parameters[i].Name))
-                    ParameterBindings[parameters[i].Name].Value = arguments[i];
-            if (ParameterBindings.Contains("(ReturnValue)")) ParameterBindings["(ReturnValue)"].Value = result;
-            OnMethodInvoked(EventArgs.Empty);
+            method.Invoke(service, arguments);
             return ActivityExecutionStatus.Closed;
-        }
-
-        internal override Activity Clone()
-        {
-            var copy = (CallExternalMethodActivity)base.Clone();
-            copy.ParameterBindings = new WorkflowParameterBindingCollection(copy);
-            foreach (WorkflowParameterBinding binding in ParameterBindings)
-            {
-                var b = (WorkflowParameterBinding)binding.CloneObject();
-                copy.ParameterBindings.Add(b);
-            }
-            return copy;
         }
     }
 }

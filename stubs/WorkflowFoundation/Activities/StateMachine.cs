@@ -9,7 +9,6 @@ namespace System.Workflow.Activities
     public class StateActivity : CompositeActivity
     {
         public StateActivity() { }
-        public StateActivity(string name) : base(name) { }
 
         internal StateMachineWorkflowActivity Machine
         {
@@ -26,7 +25,7 @@ namespace System.Workflow.Activities
         {
             if (Machine.Entering == this)
             {
-                StateInitializationActivity initialization = EnabledActivities.OfType<StateInitializationActivity>().FirstOrDefault();
+                StateInitializationActivity initialization = Activities.OfType<StateInitializationActivity>().FirstOrDefault();
                 if (initialization != null) executionContext.ExecuteActivity(initialization);
                 else Machine.StateReady(executionContext);
             }
@@ -46,7 +45,6 @@ namespace System.Workflow.Activities
     public sealed class StateInitializationActivity : SequenceActivity
     {
         public StateInitializationActivity() { }
-        public StateInitializationActivity(string name) : base(name) { }
     }
 
     /// <summary>Names the state the machine moves to once the current branch or initialization closes.</summary>
@@ -76,12 +74,9 @@ namespace System.Workflow.Activities
         private StateActivity current;
 
         public StateMachineWorkflowActivity() { }
-        public StateMachineWorkflowActivity(string name) : base(name) { }
 
         public string InitialStateName { get; set; }
         public string CompletedStateName { get; set; }
-
-        public string CurrentStateName { get { return current == null ? null : current.Name; } }
 
         public ActivityCondition DynamicUpdateCondition
         {
@@ -141,7 +136,7 @@ namespace System.Workflow.Activities
             }
             listening = true;
             for (Activity a = current; a != null; a = a.Parent)
-                foreach (EventDrivenActivity branch in ((CompositeActivity)a).EnabledActivities.OfType<EventDrivenActivity>())
+                foreach (EventDrivenActivity branch in ((CompositeActivity)a).Activities.OfType<EventDrivenActivity>())
                     subscriptions.Subscribe(context, branch);
         }
 

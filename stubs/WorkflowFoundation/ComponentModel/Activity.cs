@@ -9,24 +9,22 @@ namespace System.Workflow.ComponentModel
 {
     public enum ActivityExecutionStatus { Initialized, Executing, Canceling, Closed, Compensating, Faulting }
 
-    public enum ActivityExecutionResult { None, Succeeded, Canceled, Compensated, Faulted, Uninitialized }
+    internal enum ActivityExecutionResult { None, Succeeded, Canceled, Compensated, Faulted }
 
     public sealed class DependencyProperty
     {
-        private DependencyProperty(string name, Type propertyType, Type ownerType)
+        private DependencyProperty(string name, Type propertyType)
         {
             Name = name;
             PropertyType = propertyType;
-            OwnerType = ownerType;
         }
 
         public string Name { get; private set; }
         public Type PropertyType { get; private set; }
-        public Type OwnerType { get; private set; }
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType)
         {
-            return new DependencyProperty(name, propertyType, ownerType);
+            return new DependencyProperty(name, propertyType);
         }
 
         internal object DefaultValue
@@ -66,17 +64,6 @@ namespace System.Workflow.ComponentModel
             binds[dependencyProperty] = bind;
         }
 
-        public ActivityBind GetBinding(DependencyProperty dependencyProperty)
-        {
-            ActivityBind bind;
-            return binds.TryGetValue(dependencyProperty, out bind) ? bind : null;
-        }
-
-        public bool IsBindingSet(DependencyProperty dependencyProperty)
-        {
-            return binds.ContainsKey(dependencyProperty);
-        }
-
         protected virtual void InitializeProperties() { }
 
         internal void CallInitializeProperties() { InitializeProperties(); }
@@ -98,8 +85,6 @@ namespace System.Workflow.ComponentModel
     public class ActivityBind
     {
         public ActivityBind() { }
-        public ActivityBind(string name) { Name = name; }
-        public ActivityBind(string name, string path) { Name = name; Path = path; }
 
         public string Name { get; set; }
         public string Path { get; set; }
@@ -165,11 +150,10 @@ namespace System.Workflow.ComponentModel
 
         public string Name { get; set; }
         public string Description { get; set; }
-        public bool Enabled { get; set; } = true;
         public string QualifiedName { get { return Name; } }
         public CompositeActivity Parent { get; internal set; }
         public ActivityExecutionStatus ExecutionStatus { get; internal set; }
-        public ActivityExecutionResult ExecutionResult { get; internal set; }
+        internal ActivityExecutionResult ExecutionResult { get; set; }
 
         internal WorkflowExecutor Executor { get; set; }
 
@@ -195,11 +179,6 @@ namespace System.Workflow.ComponentModel
             return ActivityExecutionStatus.Closed;
         }
 
-        protected internal virtual ActivityExecutionStatus HandleFault(ActivityExecutionContext executionContext, Exception exception)
-        {
-            return ActivityExecutionStatus.Closed;
-        }
-
         public Activity GetActivityByName(string activityQualifiedName)
         {
             return GetActivityByName(activityQualifiedName, false);
@@ -218,13 +197,6 @@ namespace System.Workflow.ComponentModel
                 if (found != null) return found;
             }
             return null;
-        }
-
-        protected void TrackData(object userData) { TrackData(null, userData); }
-
-        protected void TrackData(string userDataKey, object userData)
-        {
-            RootActivity.Executor.TrackUser(this, userDataKey, userData);
         }
 
         internal override Activity BindContext { get { return this; } }
@@ -285,10 +257,6 @@ namespace System.Workflow.ComponentModel
 
         public ActivityCollection Activities { get { return activities; } }
 
-        public ReadOnlyCollection<Activity> EnabledActivities
-        {
-            get { return new List<Activity>(activities).FindAll(a => a.Enabled).AsReadOnly(); }
-        }
 
         protected internal bool CanModifyActivities { get; set; }
 
@@ -309,7 +277,7 @@ namespace System.Workflow.ComponentModel
 
         private Activity NextInSequence(Activity child)
         {
-            var steps = new List<Activity>(activities).FindAll(a => a.Enabled && !IsHandler(a));
+            var steps = new List<Activity>(activities).FindAll(a => !IsHandler(a));
             int index = child == null ? 0 : steps.IndexOf(child) + 1;
             return index < steps.Count ? steps[index] : null;
         }

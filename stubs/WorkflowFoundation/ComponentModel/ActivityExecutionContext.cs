@@ -3,7 +3,7 @@ using System;
 
 namespace System.Workflow.ComponentModel
 {
-    public sealed class ActivityExecutionContext : IServiceProvider, IDisposable
+    public sealed class ActivityExecutionContext : IServiceProvider
     {
         private readonly WorkflowExecutor executor;
 
@@ -28,10 +28,6 @@ namespace System.Workflow.ComponentModel
 
         public void CloseActivity() { executor.Close(Activity); }
 
-        public void TrackData(object userData) { executor.TrackUser(Activity, null, userData); }
-
         public void TrackData(string userDataKey, object userData) { executor.TrackUser(Activity, userDataKey, userData); }
-
-        public void Dispose() { }
     }
 }

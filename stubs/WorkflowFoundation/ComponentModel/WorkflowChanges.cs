@@ -105,47 +105,30 @@ namespace System.Workflow.ComponentModel.Compiler
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
     public sealed class ValidationOptionAttribute : Attribute
     {
-        public ValidationOptionAttribute(ValidationOption validationOption) { ValidationOption = validationOption; }
-
-        public ValidationOption ValidationOption { get; private set; }
+        public ValidationOptionAttribute(ValidationOption validationOption) { }
     }
 
     public class ValidationError
     {
-        public ValidationError(string errorText, int errorNumber) : this(errorText, errorNumber, false) { }
-
-        public ValidationError(string errorText, int errorNumber, bool isWarning)
-        {
-            ErrorText = errorText;
-            ErrorNumber = errorNumber;
-            IsWarning = isWarning;
-        }
+        public ValidationError(string errorText, int errorNumber) { ErrorText = errorText; }
 
         public string ErrorText { get; private set; }
-        public int ErrorNumber { get; private set; }
-        public bool IsWarning { get; private set; }
+        public bool IsWarning { get { return false; } }
     }
 
     public sealed class ValidationErrorCollection : Collection<ValidationError>
     {
         public bool HasErrors { get { return this.Any(e => !e.IsWarning); } }
-        public bool HasWarnings { get { return this.Any(e => e.IsWarning); } }
     }
 
+    /// <summary>The designer's type lookup service; the simulator only registers it.</summary>
     public interface ITypeProvider
     {
-        Type GetType(string name);
     }
 
-    /// <summary>Resolves type names through the loaded assemblies.</summary>
     public sealed class TypeProvider : ITypeProvider
     {
         public TypeProvider(IServiceProvider serviceProvider) { }
-
-        public Type GetType(string name)
-        {
-            return Type.GetType(name) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
-        }
     }
 }
 

@@ -44,7 +44,6 @@ namespace System.Workflow.ComponentModel
         internal Guid InstanceId { get; private set; }
         internal WorkflowInstance Instance { get; private set; }
         internal WorkflowQueuingService Queuing { get; private set; }
-        internal bool IsDone { get { return done; } }
 
         /// <summary>Timer scale from the optional appSettings key "WorkflowStandIn.TimerScale" (tests only).</summary>
         internal static double TimerScale
@@ -72,7 +71,7 @@ namespace System.Workflow.ComponentModel
             }
             foreach (Activity a in Walk(Root)) a.Initialize(Instance.ServiceProvider);
             foreach (TrackingService service in Runtime.GetAllServices<TrackingService>())
-                channels.Add(service.GetTrackingChannel(new TrackingParameters(InstanceId, Root.GetType())));
+                channels.Add(service.GetTrackingChannel(new TrackingParameters(InstanceId)));
         }
 
         internal static IEnumerable<Activity> Walk(Activity activity)
@@ -159,7 +158,6 @@ namespace System.Workflow.ComponentModel
             SqlWorkflowPersistenceService persistence = Runtime.GetAllServices<SqlWorkflowPersistenceService>().FirstOrDefault();
             if (persistence != null && persistence.UnloadOnIdle && !done)
             {
-                persistence.Save(this);
                 Runtime.Raise(Runtime.WorkflowPersistedHandler, new WorkflowEventArgs(Instance));
                 unloaded = true;
                 Runtime.Raise(Runtime.WorkflowUnloadedHandler, new WorkflowEventArgs(Instance));
@@ -306,7 +304,6 @@ namespace System.Workflow.ComponentModel
             if (activity.ExecutionStatus == ActivityExecutionStatus.Closed) return;
             faults[activity] = exception;
             SetStatus(activity, ActivityExecutionStatus.Faulting);
-            try { activity.HandleFault(ContextFor(activity), exception); } catch (Exception) { }
             var composite = activity as CompositeActivity;
             if (composite != null)
                 foreach (Activity child in Children(composite).ToList())
@@ -324,7 +321,7 @@ namespace System.Workflow.ComponentModel
                 .FirstOrDefault(h => h.FaultType == null || h.FaultType.IsInstanceOfType(exception));
             if (handler != null)
             {
-                handler.SetValue(FaultHandlerActivity.FaultProperty, exception);
+                handler.Fault = exception;
                 handlers.Chosen = handler;
                 Schedule(handlers);
                 return;

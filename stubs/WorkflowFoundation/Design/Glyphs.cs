@@ -34,7 +34,6 @@ namespace System.Workflow.ComponentModel.Design
     public interface IDesignerGlyphProviderService
     {
         void AddGlyphProvider(IDesignerGlyphProvider glyphProvider);
-        void RemoveGlyphProvider(IDesignerGlyphProvider glyphProvider);
         ReadOnlyCollection<IDesignerGlyphProvider> GlyphProviders { get; }
     }
 
@@ -51,12 +50,6 @@ namespace System.Workflow.ComponentModel.Design
             if (providers.Contains(glyphProvider)) return;
             providers.Add(glyphProvider);
             if (Changed != null) Changed(this, EventArgs.Empty);
-        }
-
-        public void RemoveGlyphProvider(IDesignerGlyphProvider glyphProvider)
-        {
-            if (providers.Remove(glyphProvider) && Changed != null)
-                Changed(this, EventArgs.Empty);
         }
 
         public ReadOnlyCollection<IDesignerGlyphProvider> GlyphProviders

@@ -26,7 +26,6 @@ namespace System.Workflow.ComponentModel.Design
         private bool layoutNeeded = true;
         private Size workflowSize;
         private int zoom = 100;
-        private bool panMode;
 
         internal WorkflowView(IServiceProvider serviceProvider)
         {
@@ -53,9 +52,8 @@ namespace System.Workflow.ComponentModel.Design
                 menuService.AddCommand(new MenuCommand(delegate { Zoom = 50; }, WorkflowMenuCommands.Zoom50Mode));
                 menuService.AddCommand(new MenuCommand(delegate { Zoom = zoom + 25; }, WorkflowMenuCommands.ZoomIn));
                 menuService.AddCommand(new MenuCommand(delegate { Zoom = zoom - 25; }, WorkflowMenuCommands.ZoomOut));
-                menuService.AddCommand(new MenuCommand(delegate { SetPanMode(true); }, WorkflowMenuCommands.Pan));
-                if (menuService.FindCommand(System.Windows.Forms.Design.MenuCommands.KeyCancel) == null)
-                    menuService.AddCommand(new MenuCommand(delegate { SetPanMode(false); }, System.Windows.Forms.Design.MenuCommands.KeyCancel));
+                // The view scrolls by itself, so panning needs no mode of its own.
+                menuService.AddCommand(new MenuCommand(delegate { }, WorkflowMenuCommands.Pan));
             }
         }
 
@@ -160,12 +158,6 @@ namespace System.Workflow.ComponentModel.Design
         private void OnComponentAddedOrRemoved(object sender, ComponentEventArgs e)
         {
             InvalidateLayout();
-        }
-
-        private void SetPanMode(bool on)
-        {
-            panMode = on;
-            Cursor = on ? Cursors.Hand : Cursors.Default;
         }
 
         #region Layout
@@ -379,7 +371,6 @@ namespace System.Workflow.ComponentModel.Design
         {
             base.OnMouseDown(e);
             Focus();
-            if (panMode) return;
             EnsureLayout();
             Point point = new Point((e.X - AutoScrollPosition.X) * 100 / zoom, (e.Y - AutoScrollPosition.Y) * 100 / zoom);
             ActivityDesigner hit = HitTest(RootDesigner, point);

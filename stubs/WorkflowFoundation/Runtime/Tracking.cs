@@ -22,14 +22,9 @@ namespace System.Workflow.Runtime.Tracking
 
     public class TrackingParameters
     {
-        internal TrackingParameters(Guid instanceId, Type workflowType)
-        {
-            InstanceId = instanceId;
-            WorkflowType = workflowType;
-        }
+        internal TrackingParameters(Guid instanceId) { InstanceId = instanceId; }
 
         public Guid InstanceId { get; private set; }
-        public Type WorkflowType { get; private set; }
     }
 
     public class TrackingProfile
@@ -121,7 +116,6 @@ namespace System.Workflow.Runtime.Tracking
 
     public class WorkflowTrackingRecord : TrackingRecord
     {
-        public TrackingWorkflowEvent TrackingWorkflowEvent { get; internal set; }
     }
 
     /// <summary>The SQL tracking store, kept in memory: it records every record it receives, per instance.</summary>
@@ -129,9 +123,7 @@ namespace System.Workflow.Runtime.Tracking
     {
         private readonly Dictionary<Guid, List<TrackingRecord>> records = new Dictionary<Guid, List<TrackingRecord>>();
 
-        public SqlTrackingService(string connectionString) { ConnectionString = connectionString; }
-
-        public string ConnectionString { get; private set; }
+        public SqlTrackingService(string connectionString) { }
 
         protected internal override TrackingProfile GetProfile(Guid workflowInstanceId) { return new TrackingProfile(); }
 
@@ -174,25 +166,14 @@ namespace System.Workflow.Runtime.Hosting
     /// </summary>
     public class SqlWorkflowPersistenceService
     {
-        private readonly HashSet<Guid> saved = new HashSet<Guid>();
-
         public SqlWorkflowPersistenceService(string connectionString)
             : this(connectionString, false, TimeSpan.MaxValue, TimeSpan.Zero) { }
 
         public SqlWorkflowPersistenceService(string connectionString, bool unloadOnIdle, TimeSpan instanceOwnershipDuration, TimeSpan loadingInterval)
         {
-            ConnectionString = connectionString;
             UnloadOnIdle = unloadOnIdle;
-            LoadingInterval = loadingInterval;
         }
 
-        public string ConnectionString { get; private set; }
-        public bool UnloadOnIdle { get; private set; }
-        public TimeSpan LoadingInterval { get; private set; }
-
-        internal void Save(WorkflowExecutor executor)
-        {
-            lock (saved) saved.Add(executor.InstanceId);
-        }
+        internal bool UnloadOnIdle { get; private set; }
     }
 }

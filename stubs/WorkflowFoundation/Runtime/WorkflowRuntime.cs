@@ -9,12 +9,10 @@ using System.Workflow.ComponentModel;
 
 namespace System.Workflow.Runtime
 {
-    public class WorkflowRuntime : IServiceProvider, IDisposable
+    public class WorkflowRuntime : IServiceProvider
     {
         private readonly List<object> services = new List<object>();
         private readonly Dictionary<Guid, WorkflowExecutor> executors = new Dictionary<Guid, WorkflowExecutor>();
-
-        public bool IsStarted { get; private set; }
 
         public event EventHandler<WorkflowEventArgs> WorkflowStarted;
         public event EventHandler<WorkflowCompletedEventArgs> WorkflowCompleted;
@@ -48,11 +46,6 @@ namespace System.Workflow.Runtime
             if (exchange != null) exchange.Runtime = this;
         }
 
-        public void RemoveService(object service)
-        {
-            lock (services) services.Remove(service);
-        }
-
         public object GetService(Type serviceType)
         {
             lock (services)
@@ -63,21 +56,16 @@ namespace System.Workflow.Runtime
             }
         }
 
-        public T GetService<T>() { return (T)GetService(typeof(T)); }
-
-        public System.Collections.ObjectModel.ReadOnlyCollection<T> GetAllServices<T>()
+        internal System.Collections.ObjectModel.ReadOnlyCollection<T> GetAllServices<T>()
         {
             lock (services) return services.OfType<T>().ToList().AsReadOnly();
         }
-
-        public void StartRuntime() { IsStarted = true; }
 
         public void StopRuntime()
         {
             List<WorkflowExecutor> running;
             lock (executors) running = executors.Values.ToList();
             foreach (WorkflowExecutor executor in running) executor.Stop();
-            IsStarted = false;
         }
 
         public WorkflowInstance CreateWorkflow(Type workflowType)
@@ -87,7 +75,6 @@ namespace System.Workflow.Runtime
 
         public WorkflowInstance CreateWorkflow(Type workflowType, Dictionary<string, object> namedArgumentValues)
         {
-            if (!IsStarted) StartRuntime();
             var root = (Activity)Activator.CreateInstance(workflowType);
             var executor = new WorkflowExecutor(this, root, Guid.NewGuid());
             executor.Initialize(namedArgumentValues);
@@ -110,8 +97,6 @@ namespace System.Workflow.Runtime
         {
             lock (executors) executors.Remove(executor.InstanceId);
         }
-
-        public void Dispose() { StopRuntime(); }
     }
 
     public sealed class WorkflowInstance
@@ -126,16 +111,9 @@ namespace System.Workflow.Runtime
 
         public Guid InstanceId { get { return executor.InstanceId; } }
 
-        public WorkflowRuntime WorkflowRuntime { get { return executor.Runtime; } }
-
         internal IServiceProvider ServiceProvider { get; private set; }
 
         public void Start() { executor.Start(); }
-
-        public void Terminate(string error)
-        {
-            executor.Post(() => executor.Terminate(new WorkflowTerminatedException(error)));
-        }
 
         /// <summary>The running definition; a WorkflowChanges made from it is applied through ApplyWorkflowChanges.</summary>
         public Activity GetWorkflowDefinition() { return executor.Root; }
@@ -163,14 +141,6 @@ namespace System.Workflow.Runtime
             executor.PostOnIdle(() => executor.Queuing.Deliver(queueName, item));
         }
 
-        public override bool Equals(object obj)
-        {
-            var other = obj as WorkflowInstance;
-            return other != null && other.InstanceId == InstanceId;
-        }
-
-        public override int GetHashCode() { return InstanceId.GetHashCode(); }
-
         private sealed class InstanceServices : IServiceProvider
         {
             private readonly WorkflowExecutor executor;
@@ -181,13 +151,6 @@ namespace System.Workflow.Runtime
 
     public interface IPendingWork
     {
-    }
-
-    [Serializable]
-    public class WorkflowTerminatedException : Exception
-    {
-        public WorkflowTerminatedException() { }
-        public WorkflowTerminatedException(string message) : base(message) { }
     }
 
     public class WorkflowEventArgs : EventArgs
@@ -310,8 +273,6 @@ namespace System.Workflow.Runtime
         public int Count { get { return items.Count; } }
 
         public object Dequeue() { return items.Dequeue(); }
-
-        public object Peek() { return items.Peek(); }
 
         public void Enqueue(object item)
         {

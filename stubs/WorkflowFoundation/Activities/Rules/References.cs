@@ -34,7 +34,6 @@ namespace System.Workflow.Activities
     public sealed class PolicyActivity : Activity
     {
         public PolicyActivity() { }
-        public PolicyActivity(string name) : base(name) { }
 
         public RuleSetReference RuleSetReference { get; set; }
 

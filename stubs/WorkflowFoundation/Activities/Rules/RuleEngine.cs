@@ -37,19 +37,16 @@ namespace System.Workflow.Activities.Rules
                 throw new InvalidOperationException("The rule set '" + ruleSetName + "' is not in the resource '" + file.ResourceName + "'.");
 
             var evaluator = new RuleEvaluator(root);
-            var ranOnce = new HashSet<RuleDefinition>();
             int evaluations = 0;
             int i = 0;
             while (i < set.Rules.Count)
             {
                 RuleDefinition rule = set.Rules[i];
-                if (!rule.Active || (rule.EvaluateOnce && ranOnce.Contains(rule))) { i++; continue; }
                 if (++evaluations > MaxEvaluations)
                     throw new InvalidOperationException("The rule set '" + ruleSetName + "' evaluated more than " + MaxEvaluations + " rules; its rules keep re-triggering each other.");
 
                 bool result = rule.Condition == null || evaluator.Test(rule.Condition, "condition of rule '" + rule.Name + "'");
                 List<CodeStatement> actions = result ? rule.ThenActions : rule.ElseActions;
-                if (actions.Count > 0) ranOnce.Add(rule);
                 var written = new HashSet<string>();
                 foreach (CodeStatement action in actions)
                 {
@@ -62,7 +59,7 @@ namespace System.Workflow.Activities.Rules
 
                 // Forward chaining: an earlier rule whose condition reads a member changed here runs again.
                 int next = i + 1;
-                if (set.FullChaining && written.Count > 0)
+                if (written.Count > 0)
                 {
                     for (int j = 0; j < i; j++)
                     {
@@ -103,7 +100,6 @@ namespace System.Workflow.Activities.Rules
     internal sealed class RuleSetDefinition
     {
         public string Name;
-        public bool FullChaining = true;
         public List<RuleDefinition> Rules = new List<RuleDefinition>();
     }
 
@@ -111,8 +107,6 @@ namespace System.Workflow.Activities.Rules
     {
         public string Name;
         public int Priority;
-        public bool Active = true;
-        public bool EvaluateOnce;
         public CodeExpression Condition;
         public List<CodeStatement> ThenActions = new List<CodeStatement>();
         public List<CodeStatement> ElseActions = new List<CodeStatement>();
@@ -142,8 +136,6 @@ namespace System.Workflow.Activities.Rules
                 foreach (XmlElement setElement in Children(sets, "RuleSet"))
                 {
                     var set = new RuleSetDefinition { Name = setElement.GetAttribute("Name") };
-                    string chaining = setElement.GetAttribute("ChainingBehavior");
-                    set.FullChaining = chaining == "" || chaining == "Full";
                     foreach (XmlElement rules in Children(setElement, "RuleSet.Rules"))
                         foreach (XmlElement ruleElement in Children(rules, "Rule"))
                             set.Rules.Add(ReadRule(ruleElement));
@@ -158,8 +150,6 @@ namespace System.Workflow.Activities.Rules
         {
             var rule = new RuleDefinition { Name = element.GetAttribute("Name") };
             if (element.HasAttribute("Priority")) rule.Priority = int.Parse(element.GetAttribute("Priority"), CultureInfo.InvariantCulture);
-            rule.Active = element.GetAttribute("Active") != "False" && element.GetAttribute("Active") != "false";
-            rule.EvaluateOnce = element.GetAttribute("ReevaluationBehavior") == "Never";
             foreach (XmlElement holder in Children(element, "Rule.Condition"))
                 foreach (XmlElement condition in Children(holder, "RuleExpressionCondition"))
                     rule.Condition = ReadCondition(condition);
@@ -228,11 +218,6 @@ namespace System.Workflow.Activities.Rules
 
         private static void SetText(object target, string name, string text)
         {
-            if (text.StartsWith("{") && text.EndsWith("}"))
-            {
-                if (text.Contains("Null")) return; // {x:Null}: leave the default
-                throw new NotSupportedException("The markup extension " + text + " is not supported.");
-            }
             PropertyInfo property = target.GetType().GetProperty(name);
             if (property == null) throw new InvalidOperationException(target.GetType().Name + " has no property '" + name + "'.");
             property.SetValue(target, ConvertText(text, property.PropertyType), null);
@@ -309,9 +294,7 @@ namespace System.Workflow.Activities.Rules
             var property = e as CodePropertyReferenceExpression;
             if (property != null) { CollectReads(property.TargetObject, reads); return; }
             var field = e as CodeFieldReferenceExpression;
-            if (field != null) { CollectReads(field.TargetObject, reads); return; }
-            var cast = e as CodeCastExpression;
-            if (cast != null) CollectReads(cast.Expression, reads);
+            if (field != null) CollectReads(field.TargetObject, reads);
         }
 
         public static bool Overlap(string a, string b)
@@ -374,8 +357,6 @@ namespace System.Workflow.Activities.Rules
         {
             var assign = statement as CodeAssignStatement;
             if (assign != null) return Assign(assign.Left, Evaluate(assign.Right));
-            var expression = statement as CodeExpressionStatement;
-            if (expression != null) { Evaluate(expression.Expression); return false; }
             throw new NotSupportedException("The rule statement " + statement.GetType().Name + " is not supported.");
         }
 
@@ -394,8 +375,6 @@ namespace System.Workflow.Activities.Rules
             if (binary != null) return Binary(binary);
             var invoke = e as CodeMethodInvokeExpression;
             if (invoke != null) return Invoke(invoke);
-            var cast = e as CodeCastExpression;
-            if (cast != null) return Cast(Evaluate(cast.Expression), ResolveType(cast.TargetType));
             throw new NotSupportedException("The rule expression " + e.GetType().Name + " is not supported.");
         }
 
@@ -473,61 +452,25 @@ namespace System.Workflow.Activities.Rules
             Type type = staticType != null ? staticType.Type : target.GetType();
             object instance = staticType != null ? null : target;
             BindingFlags flags = staticType != null ? StaticMembers : InstanceMembers;
-            // First a method taking the arguments as they are, then one they convert to (numbers, enums).
-            foreach (bool exact in new[] { true, false })
-            {
-                for (Type t = type; t != null; t = t.BaseType)
+            for (Type t = type; t != null; t = t.BaseType)
+                foreach (MethodInfo method in t.GetMethods(flags))
                 {
-                    foreach (MethodInfo method in t.GetMethods(flags))
-                    {
-                        ParameterInfo[] parameters = method.GetParameters();
-                        if (method.Name != name || parameters.Length != args.Length || method.IsGenericMethodDefinition) continue;
-                        var converted = new object[args.Length];
-                        bool fits = true;
-                        for (int i = 0; i < args.Length && fits; i++)
-                        {
-                            Type p = parameters[i].ParameterType;
-                            if (exact) { converted[i] = args[i]; fits = args[i] == null ? !p.IsValueType : p.IsInstanceOfType(args[i]); }
-                            else fits = TryConvert(args[i], p, out converted[i]);
-                        }
-                        if (fits) return method.Invoke(instance, converted);
-                    }
+                    ParameterInfo[] parameters = method.GetParameters();
+                    if (method.Name == name && parameters.Length == args.Length && !method.IsGenericMethodDefinition
+                        && parameters.Select((p, k) => args[k] == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(args[k])).All(fits => fits))
+                        return method.Invoke(instance, args);
                 }
-            }
             throw new MissingMethodException("No method '" + name + "' of " + type.FullName + " takes " + args.Length + " such argument(s).");
         }
 
         // ---- conversions ----
 
-        private static object Cast(object value, Type type)
-        {
-            object result;
-            if (!TryConvert(value, type, out result))
-                throw new InvalidCastException("A rule casts a " + (value == null ? "null" : value.GetType().FullName) + " to " + type.FullName + ".");
-            return result;
-        }
-
+        /// <summary>A rule assigns values of the member's own type; anything else is reported.</summary>
         private static object ConvertTo(object value, Type type, string member)
         {
-            object result;
-            if (!TryConvert(value, type, out result))
+            if (value == null ? type.IsValueType : !type.IsInstanceOfType(value))
                 throw new InvalidCastException("A rule assigns a " + (value == null ? "null" : value.GetType().FullName) + " to '" + member + "' of type " + type.FullName + ".");
-            return result;
-        }
-
-        private static bool TryConvert(object value, Type type, out object result)
-        {
-            result = value;
-            if (value == null) return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
-            if (type.IsInstanceOfType(value)) return true;
-            Type target = Nullable.GetUnderlyingType(type) ?? type;
-            if (target.IsEnum && IsNumber(value)) { result = Enum.ToObject(target, value); return true; }
-            if ((IsNumber(value) || value is Enum) && (target.IsPrimitive || target == typeof(decimal)))
-            {
-                result = Convert.ChangeType(value, target, CultureInfo.InvariantCulture);
-                return true;
-            }
-            return false;
+            return value;
         }
 
         private static bool IsNumber(object value)
@@ -553,26 +496,12 @@ namespace System.Workflow.Activities.Rules
             switch (binary.Operator)
             {
                 case CodeBinaryOperatorType.ValueEquality: return AreEqual(l, r);
-                case CodeBinaryOperatorType.IdentityEquality: return AreSame(l, r);
                 case CodeBinaryOperatorType.IdentityInequality: return !AreSame(l, r);
-                case CodeBinaryOperatorType.LessThan: return Compare(l, r) < 0;
                 case CodeBinaryOperatorType.LessThanOrEqual: return Compare(l, r) <= 0;
                 case CodeBinaryOperatorType.GreaterThan: return Compare(l, r) > 0;
-                case CodeBinaryOperatorType.GreaterThanOrEqual: return Compare(l, r) >= 0;
                 case CodeBinaryOperatorType.Add:
                     if (l is string || r is string) return string.Concat(l, r);
-                    return Arithmetic(binary.Operator, l, r);
-                case CodeBinaryOperatorType.Subtract:
-                case CodeBinaryOperatorType.Multiply:
-                case CodeBinaryOperatorType.Divide:
-                case CodeBinaryOperatorType.Modulus:
-                    return Arithmetic(binary.Operator, l, r);
-                case CodeBinaryOperatorType.BitwiseAnd:
-                    if (l is bool && r is bool) return (bool)l & (bool)r;
-                    return Arithmetic(binary.Operator, l, r);
-                case CodeBinaryOperatorType.BitwiseOr:
-                    if (l is bool && r is bool) return (bool)l | (bool)r;
-                    return Arithmetic(binary.Operator, l, r);
+                    break;
             }
             throw new NotSupportedException("The rule operator " + binary.Operator + " is not supported.");
         }
@@ -609,55 +538,6 @@ namespace System.Workflow.Activities.Rules
             var comparable = l as IComparable;
             if (comparable != null && r != null && l.GetType() == r.GetType()) return comparable.CompareTo(r);
             throw new InvalidOperationException("A rule compares " + Describe(l) + " with " + Describe(r) + ", which cannot be ordered.");
-        }
-
-        private static object Arithmetic(CodeBinaryOperatorType op, object l, object r)
-        {
-            if (!IsNumber(l) || !IsNumber(r))
-                throw new InvalidOperationException("A rule applies " + op + " to " + Describe(l) + " and " + Describe(r) + ".");
-            if (l is decimal || r is decimal)
-            {
-                decimal a = Convert.ToDecimal(l), b = Convert.ToDecimal(r);
-                switch (op)
-                {
-                    case CodeBinaryOperatorType.Add: return a + b;
-                    case CodeBinaryOperatorType.Subtract: return a - b;
-                    case CodeBinaryOperatorType.Multiply: return a * b;
-                    case CodeBinaryOperatorType.Divide: return a / b;
-                    case CodeBinaryOperatorType.Modulus: return a % b;
-                }
-            }
-            else if (l is double || r is double || l is float || r is float)
-            {
-                double a = Convert.ToDouble(l), b = Convert.ToDouble(r);
-                switch (op)
-                {
-                    case CodeBinaryOperatorType.Add: return a + b;
-                    case CodeBinaryOperatorType.Subtract: return a - b;
-                    case CodeBinaryOperatorType.Multiply: return a * b;
-                    case CodeBinaryOperatorType.Divide: return a / b;
-                    case CodeBinaryOperatorType.Modulus: return a % b;
-                }
-            }
-            else
-            {
-                long a = Convert.ToInt64(l), b = Convert.ToInt64(r), result;
-                switch (op)
-                {
-                    case CodeBinaryOperatorType.Add: result = a + b; break;
-                    case CodeBinaryOperatorType.Subtract: result = a - b; break;
-                    case CodeBinaryOperatorType.Multiply: result = a * b; break;
-                    case CodeBinaryOperatorType.Divide: result = a / b; break;
-                    case CodeBinaryOperatorType.Modulus: result = a % b; break;
-                    case CodeBinaryOperatorType.BitwiseAnd: result = a & b; break;
-                    case CodeBinaryOperatorType.BitwiseOr: result = a | b; break;
-                    default: throw new NotSupportedException("The rule operator " + op + " is not supported.");
-                }
-                // int op int stays int, as in C#.
-                if (l is int && r is int) return unchecked((int)result);
-                return result;
-            }
-            throw new NotSupportedException("The rule operator " + op + " is not supported for " + Describe(l) + " and " + Describe(r) + ".");
         }
 
         private static string Describe(object value)
