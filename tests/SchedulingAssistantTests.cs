@@ -38,6 +38,8 @@ namespace WorkflowSimulator.Tests
         [InlineData(typeof(SchedulingAssistantStateMachine))]
         public void All_attendees_available_sends_appointments(Type workflow)
         {
+            // The panel's default request: George Brown, free in the calendar.
+            Assert.Null(Submit(workflow, A("George Brown")));
             Assert.Null(Submit(workflow));
             // A busy optional attendee does not stop the appointment.
             Assert.Null(Submit(workflow, A("Never There", false), A("Chris Smith")));

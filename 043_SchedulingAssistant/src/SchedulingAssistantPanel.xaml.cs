@@ -52,7 +52,7 @@ namespace SchedulingAssistant
             InitializeComponent();
             AvailableAttendees = new ObservableCollection<Attendee>()
             {
-                new Attendee(){Name="Pat Sample", Required=true},
+                new Attendee(){Name="Chris Smith", Required=true},
                 new Attendee(){Name="Never There", Required=true},
                 new Attendee(){Name="NotAllowed Exception", Required=true},
                 new Attendee(){Name="ProcessFreeBusy CommunicationException", Required=true},
@@ -64,7 +64,7 @@ namespace SchedulingAssistant
                 Location = "Conference room",
                 Start = DateTime.Now.AddHours(1),
                 End = DateTime.Now.AddHours(2),
-                Attendees = new ObservableCollection<Attendee>(){new Attendee(){Name="Robin Example", Required=true}}
+                Attendees = new ObservableCollection<Attendee>(){new Attendee(){Name="George Brown", Required=true}}
             };
             // The XAML bindings for Subject, Location, Start and End resolve against this request,
             // so replacing AppointmentRequest later leaves them on the old object.
