@@ -14,11 +14,13 @@ namespace WorkflowSimulator.Tests
 {
     public class BugWorkflowTests
     {
-        /// <summary>The panel's first Submit: starts the instance with the report, then hears the assignments.</summary>
+        /// <summary>The panel's fresh report and first Submit: marks it Active, names its user the submitter, starts the instance with it, then hears the assignments.</summary>
         private static BlockingCollection<BugReport> Submit(Simulation sim)
         {
             var assigned = new BlockingCollection<BugReport>();
-            var report = new BugReport { Title = "Crash on save", Submitter = "Quinn Checker", AssignedToRole = "QA", Status = "Active" };
+            var report = new BugReport { Title = "Crash on save", AssignedToRole = "QA", AssignedToUser = "Quinn Checker" };
+            report.Status = "Active";
+            report.Submitter = report.AssignedToUser;
             sim.UntilIdle(() => sim.Ui(d =>
             {
                 d.RunWorkflow(new Dictionary<string, object> { { "BugReport", report } });
@@ -82,7 +84,7 @@ namespace WorkflowSimulator.Tests
         }
 
         [Fact]
-        public void Sequential_approval_assigns_developer_while_manager_branches_still_wait()
+        public void Sequential_approval_assigns_developer_while_manager_branches_wait_and_return_goes_to_QA()
         {
             using (var sim = new Simulation(typeof(BugWorkflowSequential)))
             {
@@ -100,6 +102,9 @@ namespace WorkflowSimulator.Tests
                 Assert.False(statuses.ContainsKey("cancellationHandlerActivity1"));
                 Assert.Null(sim.Completed);
                 Assert.Null(sim.Terminated);
+
+                Click(sim, (s, e) => s.OnReturn(e), report);
+                Assert.Equal("QA: Quinn Checker", Next(assigned, ref report));
             }
         }
 

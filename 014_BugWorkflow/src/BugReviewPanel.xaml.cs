@@ -138,6 +138,9 @@ namespace BugWorkflow
             if (string.IsNullOrEmpty(this.BugReport.Status))
             {
                 this.BugReport.Status = "Active";
+                // Whoever submits is the user the fresh report stands assigned to; QA gets it
+                // back through Submitter.
+                this.BugReport.Submitter = this.BugReport.AssignedToUser;
 
                 //create new wf instance
                 Dictionary<string, object> parameters = 
