@@ -47,21 +47,32 @@ namespace ImageArchival
 				{
 					this.WorkflowDiagram.WorkflowRuntime.AddService(new SqlWorkflowPersistenceService(this.SqlPersistenceConnString));
 				};
-			// The file's name, date and size are read from the source file itself.
-			var sourceFile = new FileInfo(this.txtSourcePath.Text);
-			var parameters = new Dictionary<string, object>
+			Dictionary<string, object> parameters;
+			try
 			{
-				{ "SourcePath", sourceFile.FullName },
-				{ "ArchivePath", this.txtArchivePath.Text },
-				{ "FileName", sourceFile.Name },
-				{ "FileDate", sourceFile.LastWriteTime },
-				{ "FileSize", sourceFile.Length },
-				{ "Caption", this.txtCaption.Text },
-				{ "Description", this.txtDescription.Text },
-				{ "Username", this.txtUsername.Text },
-				{ "SimulateSqlError", this.chkSimulateSqlError.IsChecked == true },
-				{ "SimulateCompensatableError", this.chkSimulateCompensatableError.IsChecked == true }
-			};
+				// The file's name, date and size are read from the source file itself.
+				var sourceFile = new FileInfo(this.txtSourcePath.Text);
+				parameters = new Dictionary<string, object>
+				{
+					{ "SourcePath", sourceFile.FullName },
+					{ "ArchivePath", this.txtArchivePath.Text },
+					{ "FileName", sourceFile.Name },
+					{ "FileDate", sourceFile.LastWriteTime },
+					{ "FileSize", sourceFile.Length },
+					{ "Caption", this.txtCaption.Text },
+					{ "Description", this.txtDescription.Text },
+					{ "Username", this.txtUsername.Text },
+					{ "SimulateSqlError", this.chkSimulateSqlError.IsChecked == true },
+					{ "SimulateCompensatableError", this.chkSimulateCompensatableError.IsChecked == true }
+				};
+			}
+			catch (System.Exception ex)
+			{
+				// A missing, empty or malformed source path is reported as File > Open Workflow
+				// reports a failed load, and nothing is run.
+				MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+				return;
+			}
 			this.WorkflowDiagram.RunWorkflow(parameters);
 		}
 	}
