@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Workflow.ComponentModel;
 using SchedulingAssistant;
 using Xunit;
 
@@ -71,35 +70,16 @@ namespace WorkflowSimulator.Tests
         }
 
         [Theory]
-        [InlineData("ProcessFreeBusy CommunicationException")]
-        [InlineData("SuggestSchedules CommunicationException")]
-        public void Sequential_communication_fault_is_the_result(string attendee)
+        [InlineData(typeof(SchedulingAssistantSequential), "ProcessFreeBusy CommunicationException")]
+        [InlineData(typeof(SchedulingAssistantSequential), "SuggestSchedules CommunicationException")]
+        [InlineData(typeof(SchedulingAssistantStateMachine), "ProcessFreeBusy CommunicationException")]
+        [InlineData(typeof(SchedulingAssistantStateMachine), "SuggestSchedules CommunicationException")]
+        public void Communication_fault_is_the_result(Type workflow, string attendee)
         {
-            FreeBusyResults results = Submit(typeof(SchedulingAssistantSequential), A(attendee));
+            FreeBusyResults results = Submit(workflow, A(attendee));
             Assert.IsType<CalendarServerCommunicationException>(results.Fault);
             Assert.Equal("Server actively refused the connection.", results.Fault.Message);
             Assert.Null(results.AlternativeAppointments);
-        }
-
-        /// <summary>
-        /// The state machine's communication-fault handlers store the fault but set no next state,
-        /// so the instance stays in that state, idle, and never completes.
-        /// </summary>
-        [Theory]
-        [InlineData("ProcessFreeBusy CommunicationException", "InitialLookupState", "SetFaultResult1")]
-        [InlineData("SuggestSchedules CommunicationException", "SuggestAlternativesState", "SetFaultResult2")]
-        public void StateMachine_communication_fault_is_stored_and_the_instance_waits(string attendee, string state, string handler)
-        {
-            using (var sim = new Simulation(typeof(SchedulingAssistantStateMachine)))
-            {
-                sim.UntilIdle(() => sim.Run(Inputs(new[] { A(attendee) })));
-                Assert.Null(sim.Completed);
-                Assert.Null(sim.Terminated);
-                Dictionary<string, ActivityStatus> statuses = sim.Diagram.LatestActivityStatus;
-                Assert.Equal(ActivityExecutionStatus.Closed, statuses[handler].ActivityTrackingRecords.Last().ExecutionStatus);
-                Assert.Equal(ActivityExecutionStatus.Executing, statuses[state].ActivityTrackingRecords.Last().ExecutionStatus);
-                Assert.False(statuses.ContainsKey("Complete"));
-            }
         }
     }
 }

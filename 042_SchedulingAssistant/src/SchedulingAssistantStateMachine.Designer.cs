@@ -28,6 +28,8 @@ namespace SchedulingAssistant
             this.SetAllRequiredFree = new SchedulingAssistant.SetAllRequiredFreeToFalse();
             this.SetFaultResult2 = new SchedulingAssistant.SetFreeBusyResultFault();
             this.SetFaultResult1 = new SchedulingAssistant.SetFreeBusyResultFault();
+            this.setStateActivity4 = new System.Workflow.Activities.SetStateActivity();
+            this.setStateActivity3 = new System.Workflow.Activities.SetStateActivity();
             this.setStateActivity2 = new System.Workflow.Activities.SetStateActivity();
             this.setStateActivity1 = new System.Workflow.Activities.SetStateActivity();
             this.HandleNotAllowed = new System.Workflow.ComponentModel.FaultHandlerActivity();
@@ -104,6 +106,16 @@ namespace SchedulingAssistant
             this.SetFaultResult1.SetBinding(SchedulingAssistant.SetFreeBusyResultFault.FaultProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind6)));
             this.SetFaultResult1.SetBinding(SchedulingAssistant.SetFreeBusyResultFault.FreeBusyResultsProperty, ((System.Workflow.ComponentModel.ActivityBind)(activitybind7)));
             // 
+            // setStateActivity4
+            // 
+            this.setStateActivity4.Name = "setStateActivity4";
+            this.setStateActivity4.TargetStateName = "Complete";
+            // 
+            // setStateActivity3
+            // 
+            this.setStateActivity3.Name = "setStateActivity3";
+            this.setStateActivity3.TargetStateName = "Complete";
+            // 
             // setStateActivity2
             // 
             this.setStateActivity2.Name = "setStateActivity2";
@@ -123,12 +135,14 @@ namespace SchedulingAssistant
             // HandleCommunicationFault2
             // 
             this.HandleCommunicationFault2.Activities.Add(this.SetFaultResult2);
+            this.HandleCommunicationFault2.Activities.Add(this.setStateActivity4);
             this.HandleCommunicationFault2.FaultType = typeof(SchedulingAssistant.CalendarServerCommunicationException);
             this.HandleCommunicationFault2.Name = "HandleCommunicationFault2";
             // 
             // HandleServerFault1
             // 
             this.HandleServerFault1.Activities.Add(this.SetFaultResult1);
+            this.HandleServerFault1.Activities.Add(this.setStateActivity3);
             this.HandleServerFault1.FaultType = typeof(SchedulingAssistant.CalendarServerCommunicationException);
             this.HandleServerFault1.Name = "HandleServerFault1";
             // 
@@ -304,6 +318,8 @@ namespace SchedulingAssistant
         private System.Workflow.Activities.StateActivity Complete;
         private System.Workflow.Activities.StateActivity SuggestAlternativesState;
         private System.Workflow.Activities.StateActivity SendAppointmentsState;
+        private System.Workflow.Activities.SetStateActivity setStateActivity4;
+        private System.Workflow.Activities.SetStateActivity setStateActivity3;
         private System.Workflow.Activities.SetStateActivity setStateActivity2;
         private System.Workflow.Activities.SetStateActivity setStateActivity1;
         private System.Workflow.Activities.StateActivity InitialLookupState;
