@@ -84,7 +84,7 @@ namespace WorkflowSimulator.Tests
         }
 
         [Fact]
-        public void Sequential_approval_assigns_developer_while_manager_branches_wait_and_return_goes_to_QA()
+        public void Sequential_goes_round_the_review_loop_and_completes_on_QA_close()
         {
             using (var sim = new Simulation(typeof(BugWorkflowSequential)))
             {
@@ -93,18 +93,17 @@ namespace WorkflowSimulator.Tests
                 Assert.Equal("Development Manager: Sam Rivera", Next(assigned, ref report));
                 Click(sim, (s, e) => s.OnApprove(e), report);
                 Assert.Equal("Developer: Alex Morgan", Next(assigned, ref report));
-
-                // A parallel runs all its branches: the manager's Return and Close still wait, and
-                // its cancellation handler has not run, since nothing cancelled it.
-                Dictionary<string, ActivityStatus> statuses = sim.Diagram.LatestActivityStatus;
-                foreach (string waiting in new[] { "return1", "close1", "return2", "waitForDevManager" })
-                    Assert.Equal(ActivityExecutionStatus.Executing, statuses[waiting].ActivityTrackingRecords.Last().ExecutionStatus);
-                Assert.False(statuses.ContainsKey("cancellationHandlerActivity1"));
-                Assert.Null(sim.Completed);
-                Assert.Null(sim.Terminated);
-
                 Click(sim, (s, e) => s.OnReturn(e), report);
                 Assert.Equal("QA: Quinn Checker", Next(assigned, ref report));
+                // QA sends it back: one decision ends the listen, and the loop's second round starts.
+                Click(sim, (s, e) => s.OnSubmit(e), report);
+                Assert.Equal("Development Manager: Sam Rivera", Next(assigned, ref report));
+                Click(sim, (s, e) => s.OnReturn(e), report);
+                Assert.Equal("QA: Quinn Checker", Next(assigned, ref report));
+                report.Status = "Closed";
+                Click(sim, (s, e) => s.OnClose(e), report);
+                Assert.Equal("Closed", ((BugReport)sim.WaitForCompletion().OutputParameters["BugReport"]).Status);
+                Assert.Empty(assigned);
             }
         }
 
