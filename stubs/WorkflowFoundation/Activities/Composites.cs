@@ -202,27 +202,6 @@ namespace System.Workflow.Activities
         }
     }
 
-    /// <summary>Runs all its branches at once and closes when every one has closed.</summary>
-    public sealed class ParallelActivity : CompositeActivity
-    {
-        public ParallelActivity() { }
-
-        protected internal override ActivityExecutionStatus Execute(ActivityExecutionContext executionContext)
-        {
-            if (!Branches.Any()) return ActivityExecutionStatus.Closed;
-            foreach (Activity branch in Branches) executionContext.ExecuteActivity(branch);
-            return ActivityExecutionStatus.Executing;
-        }
-
-        internal override void OnChildClosed(ActivityExecutionContext context, Activity child)
-        {
-            if (Branches.All(a => a.ExecutionStatus == ActivityExecutionStatus.Closed)) context.CloseActivity();
-        }
-
-        /// <summary>The enabled children, handlers left out (a cancellation handler runs only when the parallel is cancelled).</summary>
-        private IEnumerable<Activity> Branches { get { return Activities.Where(a => !IsHandler(a)); } }
-    }
-
     public sealed class IfElseBranchActivity : SequenceActivity
     {
         public IfElseBranchActivity() { }
@@ -291,7 +270,7 @@ namespace System.Workflow.Activities
         }
     }
 
-    public enum ExecutionType { Sequence, Parallel }
+    public enum ExecutionType { Sequence }
 
     public sealed class ReplicatorChildEventArgs : EventArgs
     {
@@ -346,10 +325,7 @@ namespace System.Workflow.Activities
             data.Clear();
             next = 0;
             if (Done(executionContext)) return Finish();
-            if (ExecutionType == ExecutionType.Parallel)
-                while (Start(executionContext)) { }
-            else
-                Start(executionContext);
+            Start(executionContext);
             return ActivityExecutionStatus.Executing;
         }
 
@@ -378,14 +354,10 @@ namespace System.Workflow.Activities
         internal override void OnChildClosed(ActivityExecutionContext context, Activity child)
         {
             if (ChildCompleted != null) ChildCompleted(this, new ReplicatorChildEventArgs(data[child], child));
-            if (Done(context))
-            {
-                foreach (Activity other in running.Where(a => a.ExecutionStatus == ActivityExecutionStatus.Executing).ToList())
-                    context.CancelActivity(other);
-                if (running.All(a => a.ExecutionStatus == ActivityExecutionStatus.Closed) && Finish() == ActivityExecutionStatus.Closed) context.CloseActivity();
-            }
-            else if (ExecutionType == ExecutionType.Sequence)
+            if (!Done(context))
                 Start(context);
+            else if (Finish() == ActivityExecutionStatus.Closed)
+                context.CloseActivity();
         }
 
         private ActivityExecutionStatus Finish()
