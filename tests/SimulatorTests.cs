@@ -74,6 +74,17 @@ namespace WorkflowSimulator.Tests
                 sim.Run();
                 sim.WaitForCompletion();
                 Assert.Equal(1, statuses["delayActivity1"].ActivityTrackingRecords.Count(r => r.ExecutionStatus == ActivityExecutionStatus.Executing));
+
+                // A run started while the last one waits on its delay stops the last one: only the new one completes.
+                sim.UntilIdle(() => sim.Run());
+                sim.Run();
+                Assert.Equal(sim.InstanceId, sim.WaitForCompletion().WorkflowInstance.InstanceId);
+
+                // With no diagram displayed the run is still tracked and completes.
+                sim.Ui(d => d.ResetDisplay());
+                sim.Run();
+                sim.WaitForCompletion();
+                Assert.Equal(ActivityExecutionStatus.Closed, statuses["DoneState"].ActivityTrackingRecords.Last().ExecutionStatus);
             }
         }
     }

@@ -218,8 +218,13 @@ namespace WorkflowSimulator
                 });
             }
 
-            // The repaint makes the glyph provider read the newly added last record.
-            _workflowView.Invalidate();
+            // The repaint makes the glyph provider read the newly added last record. It is made on
+            // the control's thread, and only while a diagram is displayed.
+            this.Invoke(new MethodInvoker(delegate
+            {
+                if (_workflowView != null)
+                    _workflowView.Invalidate();
+            }));
         }
 
         protected override void OnLoad(EventArgs e)
@@ -389,8 +394,10 @@ namespace WorkflowSimulator
                 return;
 
 
-            // Statuses from the previous run are cleared before the new runtime starts, so old
-            // highlights vanish.
+            // The previous run's runtime is stopped and its statuses are cleared before the new
+            // runtime starts, so old highlights vanish.
+            if (this.WorkflowRuntime != null)
+                this.WorkflowRuntime.StopRuntime();
             this.LatestActivityStatus.Clear();
             InitializeWorkflowRuntime();
 
@@ -412,7 +419,8 @@ namespace WorkflowSimulator
             // is done. It must not be called on the UI thread while that thread waits on the lock.
             this.Invoke(new MethodInvoker(delegate
             {
-                ISelectionService selectionService = _designSurface.GetService(typeof(ISelectionService)) as ISelectionService;
+                // With no diagram displayed there is nothing to select.
+                ISelectionService selectionService = _designSurface?.GetService(typeof(ISelectionService)) as ISelectionService;
                 if (selectionService != null)
                 {
                     foreach (System.ComponentModel.IComponent component in _designSurface.ComponentContainer.Components)
@@ -437,6 +445,10 @@ namespace WorkflowSimulator
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (this.WorkflowRuntime != null))
+            {
+                this.WorkflowRuntime.StopRuntime();
             }
             base.Dispose(disposing);
         }
