@@ -17,11 +17,13 @@ namespace WorkflowSimulator.Tests
 {
     public class BlogMonitorTests
     {
-        // Items out of date order; "workflow" / "Mono" are the keywords the tests filter on. An RSS
-        // item needs its <link>: without one the formatter moves <description> to Content, not Summary.
+        // Items out of date order, one with no summary; "workflow" / "Mono" are the keywords the
+        // tests filter on. An RSS item needs its <link>: without one the formatter moves
+        // <description> to Content, not Summary.
         private const string Rss = @"<rss version=""2.0""><channel><title>RSS test blog</title><link>http://127.0.0.1/</link><description>d</description>
 <item><title>Older workflow post</title><link>http://127.0.0.1/1</link><description>a workflow post</description><pubDate>Mon, 01 Jan 2024 10:00:00 GMT</pubDate></item>
 <item><title>Newest cat post</title><link>http://127.0.0.1/2</link><description>about cats</description><pubDate>Fri, 05 Jan 2024 10:00:00 GMT</pubDate></item>
+<item><title>Post with no summary</title><link>http://127.0.0.1/4</link><pubDate>Thu, 04 Jan 2024 10:00:00 GMT</pubDate></item>
 <item><title>Newer workflow post</title><link>http://127.0.0.1/3</link><description>another workflow post</description><pubDate>Wed, 03 Jan 2024 10:00:00 GMT</pubDate></item>
 </channel></rss>";
 
@@ -131,7 +133,7 @@ namespace WorkflowSimulator.Tests
                 Assert.Equal("Atom test blog", sent[feeds[1].FeedUrl].FeedTitle);
                 Assert.Equal(new[] { "Newer Mono entry", "Older Mono entry" }, Titles(sent[feeds[1].FeedUrl]));
                 // No keyword: every item is kept.
-                Assert.Equal(new[] { "Newest cat post", "Newer workflow post", "Older workflow post" }, Titles(sent[feeds[2].FeedUrl]));
+                Assert.Equal(new[] { "Newest cat post", "Post with no summary", "Newer workflow post", "Older workflow post" }, Titles(sent[feeds[2].FeedUrl]));
 
                 Unsubscribe(sim);
                 Assert.True(SpinWait.SpinUntil(() => Status(sim, "OnUnsubscribe") == ActivityExecutionStatus.Closed, Simulation.Timeout), "Unsubscribe was not handled");

@@ -142,11 +142,11 @@ namespace BlogMonitor
             // the feed has arrived or the request has failed. A network error or malformed XML
             // propagates out of the activity as an exception.
             SyndicationFeed feed = GetFeed(FeedUrl);
-            // This throws when the feed has no title element, because Title is then null.
-            FeedTitle = feed.Title.Text;
+            // A feed with no title element gives a null FeedTitle.
+            FeedTitle = feed.Title?.Text;
             FeedItems =
                 (from item in feed.Items
-                    where !String.IsNullOrEmpty(SummaryKeyword) ? item.Summary.Text.Contains(SummaryKeyword) : true
+                    where !String.IsNullOrEmpty(SummaryKeyword) ? item.Summary != null && item.Summary.Text.Contains(SummaryKeyword) : true
                     orderby item.LastUpdatedTime descending, item.PublishDate descending
                     select item).ToList<SyndicationItem>();
 
@@ -159,9 +159,10 @@ namespace BlogMonitor
         /// </summary>
         protected SyndicationFeed GetFeed(string feedUri)
         {
-            WebClient webClient = new WebClient();
+            String dataString;
             // The whole response is read into memory before it is parsed.
-            String dataString = webClient.DownloadString(feedUri);
+            using (WebClient webClient = new WebClient())
+                dataString = webClient.DownloadString(feedUri);
             StringReader sr = new StringReader(dataString);
             XmlTextReader r = new XmlTextReader(sr);
             // With no resolver, external DTDs and entities named in the downloaded feed are not

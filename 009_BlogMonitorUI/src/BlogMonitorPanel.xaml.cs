@@ -168,7 +168,7 @@ namespace BlogMonitorUI
                         foreach (var feedItem in results.FeedItems)
                         {
                             var txtFeedItemTitle = new TextBlock { Text = feedItem.Title.Text, FontSize = 14, Margin = new Thickness { Bottom = 0, Left = 0, Right = 0, Top = 10 }, TextWrapping = System.Windows.TextWrapping.Wrap };
-                            var txtFeedItemContents = new TextBlock { Text = feedItem.Summary.Text, TextWrapping = System.Windows.TextWrapping.Wrap };
+                            var txtFeedItemContents = new TextBlock { Text = feedItem.Summary?.Text, TextWrapping = System.Windows.TextWrapping.Wrap };
 
                             this.ResultsPanel.Children.Add(txtFeedItemTitle);
                             this.ResultsPanel.Children.Add(txtFeedItemContents);

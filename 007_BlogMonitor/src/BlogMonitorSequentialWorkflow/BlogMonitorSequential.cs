@@ -40,6 +40,8 @@ namespace BlogMonitorSequentialWorkflow {
 		TimeSpan sendAt;
 		Dictionary<string, FeedResult> monitoringResults;
 		bool monitoringCanceled;
+		// CollectAt and SendAt gain a whole day each cycle, counted from this day.
+		DateTime monitoringStartDay = DateTime.Today;
 
 		[System.Diagnostics.DebuggerNonUserCode]
 		private void InitializeComponent() {
@@ -228,10 +230,10 @@ namespace BlogMonitorSequentialWorkflow {
 
 		private TimeSpan ComputeDelay(TimeSpan targetTimeOfDay) {
 			TimeSpan timeoutDuration;
-			TimeSpan now = DateTime.Now.TimeOfDay;
-			// Only the time of day of now is compared, never the date, so a target that has moved
-			// past 24 hours is measured against today's clock. For example, target 09:30 with now
-			// 08:00 gives 01:30, and now 10:00 gives zero.
+			TimeSpan now = DateTime.Now - monitoringStartDay;
+			// Now counts the days since monitoring started, as the target does once it has moved
+			// past 24 hours. For example, target 09:30 with now 08:00 gives 01:30, now 10:00 gives
+			// zero, and the next day's target 1.09:30 at 10:00 gives 23:30.
 			if (now.TotalSeconds > targetTimeOfDay.TotalSeconds) {
 				// This shouldn't happen unless monitor was created
 				// after targetTimeOfDay... in that case, delay 0 time.

@@ -174,6 +174,9 @@ namespace BlogMonitorStateMachineWorkflow
         
         private System.TimeSpan _sendAt;
         
+        // CollectAt and SendAt gain a whole day each cycle, counted from this day.
+        private System.DateTime _monitoringStartDay = System.DateTime.Today;
+        
         private System.Collections.Generic.Dictionary<string, global::BlogMonitor.FeedResult> _monitoringResults;
         
         public System.Collections.Generic.List<global::BlogMonitor.FeedQuery> FeedsToMonitor {
@@ -248,10 +251,11 @@ namespace BlogMonitorStateMachineWorkflow
         private System.TimeSpan ComputeDelay(System.TimeSpan targetTimeOfDay)
         {
             System.TimeSpan retVal;
-            System.TimeSpan currentTimeOfDay = System.DateTime.Now.TimeOfDay;
-            // Current time is compared only as a time of day, while the target grows by a day
+            System.TimeSpan currentTimeOfDay = System.DateTime.Now - this._monitoringStartDay;
+            // Current time counts the days since monitoring started, as the target grows by a day
             // after each cycle. Example: CollectAt 08:00 becomes 1.08:00 after the first
-            // collection, so at 09:00 the next delay is 1.08:00 - 09:00 = 23 hours.
+            // collection, so at 09:00 the next delay is 1.08:00 - 09:00 = 23 hours, as is 2.08:00
+            // at 1.09:00 the next day.
             if ((currentTimeOfDay.TotalSeconds > targetTimeOfDay.TotalSeconds)) {
                 // When the target time of day has already passed, the delay is zero and the timer
                 // fires at once rather than waiting for the next day.
