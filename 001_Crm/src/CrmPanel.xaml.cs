@@ -104,6 +104,13 @@ namespace Crm
 
         private void btnAddExpiration_Click(object sender, RoutedEventArgs e)
         {
+            // A delay that TimeSpan cannot read, such as "30s", is reported and nothing changes.
+            TimeSpan delay;
+            if (!TimeSpan.TryParse(this.txtDelay.Text, out delay))
+            {
+                MessageBox.Show("The delay must be given as hh:mm:ss, such as 00:00:30.", "Failed to Apply Workflow Changes", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
             // Changes are made on a transient copy of the running instance's definition; nothing
             // reaches the instance until ApplyWorkflowChanges succeeds.
             var workflowChanges = new WorkflowChanges(this.WorkflowDiagram.WorkflowInstance.GetWorkflowDefinition());
@@ -167,9 +174,7 @@ namespace Crm
             //------------------------------------------------ Define expiry event driven activity ------------------------------------------------
             eventDriven = new EventDrivenActivity("expiryEventDriven");
             var wait = new DelayActivity("WaitForExpiry");
-            // TimeSpan.Parse throws FormatException on text like "30s"; that exception is raised
-            // outside the try block below, so it is not shown in the failure message box.
-            // "00:00:30" gives 30 seconds.
+            // The click handler has checked that the text parses. "00:00:30" gives 30 seconds.
             wait.TimeoutDuration = TimeSpan.Parse(this.txtDelay.Text);
 
             var trackData = new TrackData
@@ -203,8 +208,7 @@ namespace Crm
             //------------------------------------------------ Define event driven expiry activity ------------------------------------------------
             eventDriven = new EventDrivenActivity("expiryEventDriven");
             var wait = new DelayActivity("WaitForExpiry");
-            // Same parse rule as the sequential version: "00:00:30" is 30 seconds, and text that
-            // does not parse throws before any change is validated or applied.
+            // Same parse rule as the sequential version: "00:00:30" is 30 seconds.
             wait.TimeoutDuration = TimeSpan.Parse(this.txtDelay.Text);
 
             var trackData = new TrackData

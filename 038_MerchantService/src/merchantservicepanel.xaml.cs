@@ -57,19 +57,24 @@ namespace MerchantService
         /// </summary>
         private void btnPurchase_Click(object sender, RoutedEventArgs e)
         {
+            // Cost text that is empty or not a number is reported, and no order is started or
+            // added to. The current culture's number format applies.
+            decimal cost;
+            if (!decimal.TryParse(this.ItemCost.Text, out cost))
+            {
+                MessageBox.Show("The item cost must be a number.", "Purchase", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
             //if new request, start it
             if (string.IsNullOrEmpty(OrderId))
             {
-                // OrderId is set before the parse below, so if that parse throws, the next click
-                // takes the enqueue branch with no workflow started.
                 OrderId = Guid.NewGuid().ToString();
 
                 List<Item> Items = new List<Item>();
-                // decimal.Parse throws on empty or non-numeric cost text and uses the current
-                // culture's number format.
                 Items.Add(new Item 
                 {
-                    ItemCost = decimal.Parse(this.ItemCost.Text),
+                    ItemCost = cost,
                     ItemName = this.ItemName.Text
                 });
 
@@ -90,7 +95,7 @@ namespace MerchantService
                 // created a queue with that name before it idles.
                 this.WorkflowDiagram.WorkflowInstance.EnqueueItemOnIdle(OrderId, new Item
                 {
-                    ItemCost = decimal.Parse(this.ItemCost.Text),
+                    ItemCost = cost,
                     ItemName = this.ItemName.Text
                 }, null, null);
             }

@@ -20,9 +20,9 @@ namespace SchedulingAssistant
         {
             string strValue = value.ToString();
             DateTime resultDateTime;
-            // Parses with the current culture; unparseable text is returned unchanged so the
+            // Parses in en-US, as Convert formats; unparseable text is returned unchanged so the
             // binding reports a conversion failure.
-            if (DateTime.TryParse(strValue, out resultDateTime)) 
+            if (DateTime.TryParse(strValue, CultureInfo.CreateSpecificCulture("en-us"), DateTimeStyles.None, out resultDateTime)) 
             {
                 return resultDateTime;
             }
