@@ -106,6 +106,7 @@ namespace SchedulingAssistant
             // InstanceData is one entry of AppointmentRequest.Attendees, which is bound as the
             // replicator's InitialChildData.
             activity.Attendee = e.InstanceData as Attendee;
+            activity.AppointmentRequest = AppointmentRequest;
         }
 
         // record whether a required attendee of the completed child activity is busy

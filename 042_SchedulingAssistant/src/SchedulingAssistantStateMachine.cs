@@ -50,12 +50,13 @@ namespace SchedulingAssistant
 
         /// <summary>
         /// Hands each replicated ProcessFreeBusy child its own attendee from
-        /// AppointmentRequest.Attendees.
+        /// AppointmentRequest.Attendees, and the request itself.
         /// </summary>
         private void InitProcessFreeBusyActivity(object sender, ReplicatorChildEventArgs e)
         {
             ProcessFreeBusy process = e.Activity as ProcessFreeBusy;
             process.Attendee = e.InstanceData as Attendee;
+            process.AppointmentRequest = this.AppointmentRequest;
         }
 
         /// <summary>
