@@ -120,7 +120,9 @@ namespace BugWorkflow
            
             // Measures within a 200 by 200 box, so the measured width never exceeds 200; with the
             // minimum below, the width is always exactly 200.
-            SizeF fl = e.Graphics.MeasureString(Text, font, new SizeF(200.0F, 200.0F), this.StringFormat);
+            SizeF fl;
+            using (StringFormat format = this.StringFormat)
+                fl = e.Graphics.MeasureString(Text, font, new SizeF(200.0F, 200.0F), format);
             //Make sure the rect is at least 200 wide.
             if (fl.Width < 200.0F)
             {
@@ -239,13 +241,14 @@ namespace BugWorkflow
             {
                 e.Graphics.FillPath(Brushes.White, roundedRectanglePath);
             }
+            roundedRectanglePath.Dispose();
             ActivityDesignerPaint.DrawRoundedRectangle(e.Graphics, e.DesignerTheme.BorderPen, bounds, 4);
             ActivityDesignerPaint.DrawImage(e.Graphics, this.Image, this.ImageRectangle, DesignerContentAlignment.CenterLeft);
             Activity activity = this.Activity;
             if (activity != null)
             {
                 string text = activity.Name;
-                StringFormat stringFormat = (StringFormat)this.StringFormat.Clone();
+                StringFormat stringFormat = this.StringFormat;
                 stringFormat.Alignment = StringAlignment.Far;
                 stringFormat.LineAlignment = StringAlignment.Center;
                 stringFormat.FormatFlags = StringFormatFlags.NoWrap;
@@ -255,7 +258,9 @@ namespace BugWorkflow
                 imageRectangle.Inflate(-this.Image.Width, -2);
                 imageRectangle.Offset((this.Image.Width / 2) - 4, 0);
                 e.Graphics.DrawString(text, DesignerTheme.BoldFont, Brushes.Black, imageRectangle, stringFormat);
-                e.Graphics.DrawString(Text, DesignerTheme.Font, Brushes.Black, this.TextRectangle, this.StringFormat);
+                stringFormat.Dispose();
+                using (StringFormat textFormat = this.StringFormat)
+                    e.Graphics.DrawString(Text, DesignerTheme.Font, Brushes.Black, this.TextRectangle, textFormat);
             }
         }
     }   

@@ -39,8 +39,9 @@ namespace WorkflowSimulator
             {
                 //based off sample from http://msdn.microsoft.com/en-us/library/aa964513.aspx
                 Size size = WorkflowTheme.CurrentTheme.AmbientTheme.GlyphSize;
-                rect.Location = new Point(designer.Bounds.Right - (size.Width / 2), designer.Bounds.Top + (size.Height / 2));
+                rect.Location = new Point(designer.Bounds.Right - (size.Width / 2), designer.Bounds.Top - (size.Height / 2));
                 rect.Size = size;
+                image.Dispose();
             }
             return rect;
         }
@@ -52,6 +53,7 @@ namespace WorkflowSimulator
             image.MakeTransparent(Color.FromArgb(0x00, 0xff, 0xff));
             if (image != null)
                 graphics.DrawImage(image, GetBounds(designer, activated), new Rectangle(Point.Empty, image.Size), GraphicsUnit.Pixel);
+            image.Dispose();
 
             // The count is the number of Executing records, one per run. For example, three runs
             // of a loop body show "3 AEC's".

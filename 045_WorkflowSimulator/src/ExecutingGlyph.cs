@@ -42,7 +42,8 @@ namespace WorkflowSimulator
 
             // The 5-pixel pen is centred on the designer edge, so half of the stroke falls outside
             // the designer bounds.
-            graphics.DrawRectangle(new Pen(Color.Yellow, 5f), designer.Bounds);
+            using (Pen pen = new Pen(Color.Yellow, 5f))
+                graphics.DrawRectangle(pen, designer.Bounds);
             
             if (this._showAecInfo)
             {
