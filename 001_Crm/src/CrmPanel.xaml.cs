@@ -105,8 +105,7 @@ namespace Crm
         private void btnAddExpiration_Click(object sender, RoutedEventArgs e)
         {
             // A delay that TimeSpan cannot read, such as "30s", is reported and nothing changes.
-            TimeSpan delay;
-            if (!TimeSpan.TryParse(this.txtDelay.Text, out delay))
+            if (!TimeSpan.TryParse(this.txtDelay.Text, out _))
             {
                 MessageBox.Show("The delay must be given as hh:mm:ss, such as 00:00:30.", "Failed to Apply Workflow Changes", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
