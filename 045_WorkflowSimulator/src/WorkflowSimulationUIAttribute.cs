@@ -3,7 +3,8 @@ namespace WorkflowSimulator
 {
     /// <summary>
     /// Type names are held as strings, not Type objects, so whoever reads the attribute must
-    /// resolve them.
+    /// resolve them. Applies only to classes; AllowMultiple defaults to false, so a class can carry
+    /// at most one instance.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class WorkflowSimulationUIAttribute : Attribute
@@ -16,7 +17,6 @@ namespace WorkflowSimulator
 
         public string LocalServiceType
         {
-
             get;
             set;
         }

@@ -4,7 +4,8 @@ using System;
 namespace CoffeeRules
 {
     /// <summary>
-    /// Serializable so a selection can be copied or persisted whole with its fields.
+    /// Serializable so a selection can be copied or persisted whole with its fields, so any field
+    /// added here must also be serializable.
     /// </summary>
     [Serializable]
     public class CoffeeSelection

@@ -34,8 +34,8 @@ namespace CoffeeRulesActivity
         }
 
         /// <summary>
-        /// An unlisted blend counts every size as invalid. Example: arabian mocha accepts only 16,
-        /// so 12 is invalid; italian rejects only 8.
+        /// True means the size is rejected for that type. An unlisted blend counts every size as
+        /// invalid. Example: arabian mocha accepts only 16, so 12 is invalid; italian rejects only 8.
         /// </summary>
         public static bool IsInvalidSize(string type, int size)
         {
@@ -56,7 +56,8 @@ namespace CoffeeRulesActivity
         }
 
         /// <summary>
-        /// Unlisted blends count as lacking decaf, so only arabian mocha and italian return false.
+        /// True means the type has no decaf version. Unlisted blends count as lacking decaf, so only
+        /// arabian mocha and italian return false.
         /// </summary>
         public static bool IsNotAvailableInDecaf(string type)
         {
