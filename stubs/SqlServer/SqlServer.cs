@@ -29,8 +29,8 @@ namespace SqlServerStandIn {
 
     /// <summary>
     /// Listens on 127.0.0.1 and answers the TDS requests of System.Data.SqlClient for the procedures
-    /// in 028_ImageArchival/src/ImageArchival.sql. Changes made inside a transaction are undone on
-    /// rollback; identities are not reused, as on a real server.
+    /// in ImageArchival/ImageArchivalActivities/ImageArchival.sql. Changes made inside a transaction
+    /// are undone on rollback; identities are not reused, as on a real server.
     /// </summary>
     public sealed class SqlServer : IDisposable {
         readonly TcpListener listener;
