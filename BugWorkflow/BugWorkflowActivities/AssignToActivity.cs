@@ -120,18 +120,18 @@ namespace BugWorkflow
            
             // Measures within a 200 by 200 box, so the measured width never exceeds 200; with the
             // minimum below, the width is always exactly 200.
-            SizeF fl;
+            SizeF textSize;
             using (StringFormat format = this.StringFormat)
-                fl = e.Graphics.MeasureString(Text, font, new SizeF(200.0F, 200.0F), format);
+                textSize = e.Graphics.MeasureString(Text, font, new SizeF(200.0F, 200.0F), format);
             //Make sure the rect is at least 200 wide.
-            if (fl.Width < 200.0F)
+            if (textSize.Width < 200.0F)
             {
-                fl.Width = 200.0F;
+                textSize.Width = 200.0F;
             }
-            this.LayoutContentRects(fl);
+            this.LayoutContentRects(textSize);
             // Adds 26 to the text height to leave room for the header strip. A 40-pixel-high text
             // block gives a 200 by 66 box.
-            Size sz = new Size((int)fl.Width, (int)fl.Height);
+            Size sz = new Size((int)textSize.Width, (int)textSize.Height);
             sz.Height += 26;
             return sz;
         }
@@ -143,24 +143,24 @@ namespace BugWorkflow
             this.UpdateContentRectsLocation();
             this._textRectangle.Size = textAreaSize.ToSize();
             this._textRectangle.Inflate(-2, -2);
-            Size size2 = new Size((int)textAreaSize.Width, 26);
-            this._imageRectangle.Size = size2;
+            Size imageSize = new Size((int)textAreaSize.Width, 26);
+            this._imageRectangle.Size = imageSize;
             this._imageRectangle.Inflate(-2, -2);
         }
 
 
         private void UpdateContentRectsLocation()
         {
-            Point point = new Point(base.Location.X, base.Location.Y);
+            Point imageLocation = new Point(base.Location.X, base.Location.Y);
             // Shifts the image strip right by half the image width plus 2, so with a 16-pixel
             // image it starts 10 pixels from the left edge.
-            point.Offset((this.Image.Width / 2) + 2, 2);
-            this._imageRectangle.Location = point;
-            Point point2 = new Point(base.Location.X, base.Location.Y);
+            imageLocation.Offset((this.Image.Width / 2) + 2, 2);
+            this._imageRectangle.Location = imageLocation;
+            Point textLocation = new Point(base.Location.X, base.Location.Y);
             // Places the text 24 pixels down, just below the 26-pixel header once the 2-pixel
             // inset is counted.
-            point2.Offset(2, 0x18);
-            this._textRectangle.Location = point2;
+            textLocation.Offset(2, 24);
+            this._textRectangle.Location = textLocation;
         }
 
         /// <summary>

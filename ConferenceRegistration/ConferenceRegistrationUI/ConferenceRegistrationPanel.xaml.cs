@@ -71,7 +71,7 @@ namespace ConferenceRegistration
                 Phone = txtPhone.Text
             };
 
-            Billing b = new Billing
+            Billing billing = new Billing
             {
                 NameOnCard = txtNameOnCard.Text,
                 BillingAddress = addr,
@@ -89,7 +89,7 @@ namespace ConferenceRegistration
 
             var reg = new RegistrationInfo
             {
-                BillingInfo = b,
+                BillingInfo = billing,
                 CustomerInfo = cust,
             };
 

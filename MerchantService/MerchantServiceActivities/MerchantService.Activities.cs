@@ -15,7 +15,7 @@ using System.Diagnostics;
 
 namespace MerchantService
 {
-#region Activity1
+#region CommitTransaction
 
 /// <summary>
 /// Only sets its name; it adds no execution logic of its own, so it completes as a plain Activity

@@ -167,10 +167,10 @@ namespace WorkflowSimulator
                 if (errors != null)
                 {
                     var strBuilder = new StringBuilder();
-                    foreach (object s in errors)
+                    foreach (object error in errors)
                     {
-                        var exception = s as Exception;
-                        strBuilder.AppendLine(exception != null ? exception.Message : Convert.ToString(s));
+                        var exception = error as Exception;
+                        strBuilder.AppendLine(exception != null ? exception.Message : Convert.ToString(error));
                     }
                     throw new ApplicationException(string.Format("Unable to load workflow, the following error(s) occured:\n{0}", strBuilder.ToString()));
                 }
