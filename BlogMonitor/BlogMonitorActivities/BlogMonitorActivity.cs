@@ -169,8 +169,7 @@ namespace BlogMonitor
             // fetched.
             r.XmlResolver = null;
             // Load accepts both RSS 2.0 and Atom 1.0, and any other root element throws.
-            SyndicationFeed feed = SyndicationFeed.Load(r);
-            return feed;
+            return SyndicationFeed.Load(r);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace BugWorkflow
             // fails. The Hidden attribute keeps it out of serialized markup.
             set
             {
-                //Override HandelExternalEventActivity:InterfaceType so
+                //Override HandleExternalEventActivity:InterfaceType so
                 //  this type has a fixed interface type.
                 throw new InvalidOperationException("Cannot set InterfaceType on a derived" +
                     " HandleExternalEventActivity.");
@@ -71,7 +71,7 @@ namespace BugWorkflow
             }
             set
             {
-                //Override HandelExternalEventActivity:EventName so
+                //Override HandleExternalEventActivity:EventName so
                 //  this type has a fixed event name.
                 throw new InvalidOperationException("Cannot set EventName on a derived" +
                     " HandleExternalEventActivity.");

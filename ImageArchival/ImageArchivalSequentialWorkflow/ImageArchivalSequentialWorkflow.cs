@@ -43,7 +43,6 @@ namespace ImageArchival {
         /// </summary>
         public ImageArchivalSequentialWorkflow() {
             this.InitializeComponent();
-            return;
         }
         
         #region Designer generated code

@@ -140,7 +140,7 @@ namespace WorkflowSimulator
             else
             {
                 // A custom panel type needs a public parameterless constructor and must derive
-                // from UIElement, or it is not added to the panel.
+                // from UIElement, or adding it to the panel throws.
                 ui = (IWorkflowUI)uiType.GetConstructor(Type.EmptyTypes).Invoke(null);
             }
 

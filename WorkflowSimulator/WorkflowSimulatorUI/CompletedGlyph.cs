@@ -34,7 +34,7 @@ namespace WorkflowSimulator
         public override Rectangle GetBounds(ActivityDesigner designer, bool activated)
         {
             var rect = Rectangle.Empty;
-            var image = (Image)Resources.complete;
+            var image = Resources.complete;
             if (image != null)
             {
                 //based off sample from http://msdn.microsoft.com/en-us/library/aa964513.aspx

@@ -34,12 +34,6 @@ namespace WorkflowSimulator
             Graphics graphics, bool activated,
             AmbientTheme ambientTheme, ActivityDesigner designer)
         {
-            Rectangle tempRect = designer.Bounds;
-
-            tempRect.Inflate(
-                (Int32)(ambientTheme.GlyphSize.Width * .75),
-                (Int32)(ambientTheme.GlyphSize.Height * .75));
-
             // The 5-pixel pen is centred on the designer edge, so half of the stroke falls outside
             // the designer bounds.
             using (Pen pen = new Pen(Color.Yellow, 5f))
