@@ -25,8 +25,8 @@ namespace System.Workflow.ComponentModel
         public ValidationErrorCollection Validate()
         {
             var errors = new ValidationErrorCollection();
-            foreach (var name in WorkflowExecutor.Walk(TransientWorkflow).GroupBy(a => a.Name).Where(g => g.Count() > 1))
-                errors.Add(new ValidationError("Activity name '" + name.Key + "' is used more than once.", 0x119));
+            foreach (var duplicate in WorkflowExecutor.Walk(TransientWorkflow).GroupBy(a => a.Name).Where(g => g.Count() > 1))
+                errors.Add(new ValidationError("Activity name '" + duplicate.Key + "' is used more than once.", 0x119));
             return errors;
         }
 
